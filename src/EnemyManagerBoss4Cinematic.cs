@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EnemyManagerBoss4Cinematic : MonoBehaviour
+{
+	public void FireLasers(int AnimationPosition)
+	{
+	}
+}

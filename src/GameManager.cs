@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GameManager : MonoBehaviour
+{
+	public void BringInChallenge()
+	{
+	}
+
+	public void DismissChallenge()
+	{
+	}
+}
