@@ -600,7 +600,7 @@ public class CinematicManager : PanelData<CinematicManager>
 		
 		for(int i = 0; i < hitCount; i++)
 		{
-			SwarmItem sItem = PanelData<DataCache>.i.EnemyBullets.ActivateItem((int)EnemiesType.ENEMY_TYPE_BOSS2_MISILE);
+			SwarmItem sItem = PanelData<DataCache>.i.EnemyBullets.ActivateItem((int)DataCache.EnemyBulletType.BossStarMissle);
 			sItem.transform.position = boss.myMesh.position;
 			missileList[i] = sItem;
 			
@@ -853,7 +853,7 @@ public class CinematicManager : PanelData<CinematicManager>
 	{
 		iTweenExtensions.MoveTo(player.gameObject, AnimPlayerPosition.position, 2.0f, 0, EaseType.easeInOutSine);
 		
-		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)EnemiesType.ENEMY_TYPE_TEST4_BOSS4);
+		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_4A);
 		sItem.transform.position = BOSS_4A_Position.position;
 		
 		yield break;
@@ -868,7 +868,7 @@ public class CinematicManager : PanelData<CinematicManager>
 	{
 		iTweenExtensions.MoveTo(player.gameObject, AnimPlayerPosition.position, 2.0f, 0, EaseType.easeInOutSine);
 		
-		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)EnemiesType.ENEMY_TYPE_TEST6_BOSS4);
+		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_4B);
 		sItem.transform.position = BOSS_4B_Position.position;
 		
 		yield break;	
@@ -882,7 +882,7 @@ public class CinematicManager : PanelData<CinematicManager>
 	{
 		iTweenExtensions.MoveTo(player.gameObject, AnimPlayerPosition.position, 2.0f, 0, EaseType.easeInOutSine);
 		
-		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)EnemiesType.ENEMY_TYPE_TEST7_BOSS4);
+		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_4C);
 		sItem.transform.position = BOSS_4C_Position.position;
 		
 		yield break;
@@ -894,7 +894,7 @@ public class CinematicManager : PanelData<CinematicManager>
 	}
 	public System.Collections.IEnumerator BOSS410_ENTER()
 	{
-		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)EnemiesType.ENEMY_TYPE_TEST8_BOSS4);
+		SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_4S);
 		sItem.transform.position = BOSS_4S_Position.position;
 		
 		yield break;
@@ -915,7 +915,7 @@ public class CinematicManager : PanelData<CinematicManager>
 		// effect.
 		if(PanelData<DataStage>.i.CurrentGameType == DataStage.GameType.Campaign)
 		{
-			SwarmItem newBoss = PanelData<DataCache>.i.Enemies.ActivateItem((int)EnemiesType.ENEMY_TYPE_BOSS5_INTRO);
+			SwarmItem newBoss = PanelData<DataCache>.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_5);
 			newBoss.transform.position = DataPlayer.i.GameCenter + (Vector3.up * 60.0f);
 			
 			iTweenExtensions.MoveTo(newBoss.gameObject, DataPlayer.i.GameCenter, 5.0f, 0, EaseType.easeOutSine);

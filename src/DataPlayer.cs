@@ -654,7 +654,7 @@ public class DataPlayer : HelperHitEntity {
 	public void ImDead() {
 		SetModelVisibility(false);
 		Data.ClearAllBonus();
-		EffectOneShoot eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Explosion) as EffectOneShoot;
+		EffectOneShoot eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Explosion_Player) as EffectOneShoot;
 		eff.Reset(myT.position);
 		PanelData<DataStage>.i.FinishStage(false);
 	}
@@ -701,12 +701,12 @@ public class DataPlayer : HelperHitEntity {
 		EffectSprite eff = null;
 		switch(gridName) {
 		case GRID_HULL:
-			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.HullImpact) as EffectSprite;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.BulletPlayerImpact) as EffectSprite;
 			BeenHit(eBullet.Damage, position, true);
 			break;
 		case GRID_SMALL:
 		case GRID_BIG:
-			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.ShieldImpact) as EffectSprite;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.BulletPlayerShieldImpact) as EffectSprite;
 			BeenShieldHit(eBullet.Damage, position, collider.transform);
 			break;
 		}

@@ -145,7 +145,7 @@ public class DataRewards : PanelData<DataRewards>
 
                 // Mathf.Max(1, ...) keeps the divisor at least 1, so a stage with no coins gives a
                 // ratio of 0 rather than a division by zero.
-                this.CoinRatio = Mathf.Clamp01((float)DataPlayer.i.Data.Money / (float)Mathf.Max(1, PanelData<DataStage>.i.AvaliableCoin));
+                this.CoinRatio = Mathf.Clamp01((float)DataPlayer.i.Data.Money / (float)Mathf.Max(1, PanelData<DataStage>.i.MaxCoin));
                 this.CoinMoney = this.BaseMoney * (decimal)this.RewardForCoins * (decimal)this.CoinRatio;
                 // Stars need an exact ratio of 1, so they require a cleared stage and every coin
                 // collected; float equality works here because Clamp01 returns exactly 1 for any

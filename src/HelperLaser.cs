@@ -373,12 +373,12 @@ public class HelperLaser : MonoBehaviour
 		{
 			if(Owner.Data.IsPlayer)
 			{
-				ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniLaserOrigen) as EffectLoop;
+				ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserShootPoint) as EffectLoop;
 
 			}
 			else
 			{		
-				ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.EnemyLaserOrigen) as EffectLoop;
+				ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserShootPoint) as EffectLoop;
 			}
 			
 			ShootingOrigins[i].ScaleTo(LaserOriginSize * LaserLerpScale);
@@ -388,11 +388,11 @@ public class HelperLaser : MonoBehaviour
 			
 			if(Owner.Data.IsPlayer)
 			{
-				ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniLaserRay) as EffectLoop;
+				ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserRay) as EffectLoop;
 			}
 			else
 			{                
-				ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.EnemyLaserRay) as EffectLoop;
+				ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserRay) as EffectLoop;
 			}
 			
 			ShootingRays[i].ScaleTo(LaserRaySize  * LaserLerpScale);
@@ -410,19 +410,19 @@ public class HelperLaser : MonoBehaviour
 			Shields = new List<EffectLoop>();
 			if(IsExtra)
 			{
-				Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperExtraShield)  as EffectLoop);
+				Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldExtra)  as EffectLoop);
 			}
 			else
 			{
 				if(ShieldLvl1 == EnhancementType.Ofensive)
-					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperShieldOfensivaSmall)  as EffectLoop);
+					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShield)  as EffectLoop);
 				else if(ShieldLvl1 == EnhancementType.Defensive)
-					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperShield)  as EffectLoop);
+					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldHeal)  as EffectLoop);
 					
 				if(ShieldLvl3 == EnhancementType.Ofensive)
-					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperShieldOfensivaBig)  as EffectLoop);
+					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldCounter)  as EffectLoop);
 				else if(ShieldLvl3 == EnhancementType.Defensive)
-					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperShieldBig)  as EffectLoop);
+					Shields.Add( PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractor)  as EffectLoop);
 			}
 			
 			for(int i=0; i<Shields.Count; i++)
@@ -497,7 +497,7 @@ public class HelperLaser : MonoBehaviour
 			// are pushed outward instead of pulled.
 			if(ShieldLvl3 == EnhancementType.Defensive || IsExtra)
 			{
-				(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.HelperBubble) as EffectOneShoot).Reset(ShieldRoot);
+				(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractorEnd) as EffectOneShoot).Reset(ShieldRoot);
 				AtractBullets(true);
 			}
 		}
@@ -633,8 +633,8 @@ public class HelperLaser : MonoBehaviour
 
 		while(ShootingHits[RayIndex].Count < laserCount)
 		{
-			if(Owner.Data.IsPlayer)		ShootingHits[RayIndex].Add((PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniLaserHit)) as EffectLoop);
-			else ShootingHits[RayIndex].Add((PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.EnemyLaserHit)) as EffectLoop);
+			if(Owner.Data.IsPlayer)		ShootingHits[RayIndex].Add((PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserHitPoint)) as EffectLoop);
+			else ShootingHits[RayIndex].Add((PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserHitPoint)) as EffectLoop);
 		}
 		
 
@@ -766,9 +766,9 @@ public class HelperLaser : MonoBehaviour
 					
 					if(ChainHits[RayIndex][0] == null)
 					{
-						ChainHits[RayIndex][0] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniLaserRay) as EffectLoop;;
+						ChainHits[RayIndex][0] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserRay) as EffectLoop;;
 						
-						ChainHits[RayIndex][1] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniLaserHit) as EffectLoop;;
+						ChainHits[RayIndex][1] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserHitPoint) as EffectLoop;;
 					}
 					
 					// The link starts at the shooter's x but the hit's y and z.
@@ -850,7 +850,7 @@ public class HelperLaser : MonoBehaviour
 		float lifeLeft = proportionalCounterTime;
 		PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.PlayerFireAuto);
 		
-		SwarmItem counterBullet = PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.SwarmPlayerBulletsPool.Counter);
+		SwarmItem counterBullet = PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.Counter);
 		PlayerHomingBullet bullet = counterBullet as PlayerHomingBullet;
 
 		bullet.myTransform.position = startPosition;
@@ -872,7 +872,7 @@ public class HelperLaser : MonoBehaviour
 		{
 			nearestEnemy.BeenHit(Owner.Data.Damage, bullet.myTransform.position, false);
 			
-			EffectSprite effect = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.SwarmEffectPool.CaniBubble)) as EffectSprite;
+			EffectSprite effect = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.BulletImpact)) as EffectSprite;
 			
 			effect.Reset(nearestEnemy.myT.position);
 		}

@@ -1,0 +1,23 @@
+// Stand-in for NGUI's UISlider: keeps a value from 0 to 1 and calls onValueChange when it changes.
+using UnityEngine;
+
+public class UISlider : MonoBehaviour
+{
+	public delegate void OnValueChange(float val);
+
+	public OnValueChange onValueChange;
+
+	float mValue = 1f;
+
+	public float sliderValue
+	{
+		get { return mValue; }
+		set
+		{
+			float val = Mathf.Clamp01(value);
+			if (mValue == val) return;
+			mValue = val;
+			if (onValueChange != null) onValueChange(mValue);
+		}
+	}
+}
