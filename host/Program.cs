@@ -9,7 +9,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Scene.Build();
+        Scene.Start();
         string line;
         while (!Application.HasQuit && (line = Console.ReadLine()) != null)
         {

@@ -6,11 +6,9 @@ using UnityEngine;
 /// </summary>
 public static partial class Scene
 {
-    static System.Collections.Generic.List<Component> panels = new System.Collections.Generic.List<Component>();
 
     static void BuildPanels()
     {
-        panels.Clear();
 
         UITitle title = Panel<UITitle>("UITitle");
         Label(title.transform, "Title", "SPACE SHOOTER");
@@ -54,17 +52,12 @@ public static partial class Scene
         progress.Status = Label(progress.transform, "Status");
         progress.Progress = Slider(progress.transform, "Progress");
 
-        foreach (Component panel in panels)
-            foreach (Transform child in panel.transform)
-                child.gameObject.SetActive(false);
     }
 
-    /// <summary>A panel: its object stays active, its children start hidden.</summary>
+    /// <summary>A panel: its object stays active; its widgets load with the scene and hide once it is loaded.</summary>
     static T Panel<T>(string name) where T : Component
     {
-        T panel = Root<T>(name);
-        panels.Add(panel);
-        return panel;
+        return Root<T>(name);
     }
 
     static GameObject GameObjectOf<T>() where T : Component

@@ -21,6 +21,14 @@ public static partial class Scene
 
     static List<GameObject> roots = new List<GameObject>();
 
+    /// <summary>Builds the scene and runs it until the title shows, as a player first sees it.</summary>
+    public static void Start()
+    {
+        Build();
+        for (int frame = 0; frame < 500 && !UITitle.IsShowing; frame++)
+            Engine.Frame();
+    }
+
     public static void Build()
     {
         Engine.Reset();

@@ -21,9 +21,18 @@ public class PanelUI<T> : PanelBase where T : PanelUI<T>
     }
 
     // Set in Start: a panel may declare its own Awake (UICampaign), which hides a base Awake.
-    void Start()
+    // The widgets load with the scene, then hide until the panel is shown.
+    IEnumerator Start()
     {
         UI = this as T;
+        while (PanelData<DataGame>.i.IsLoadingScene)
+        {
+            yield return null;
+        }
+        if (!IsShowing)
+        {
+            SetVisible(false);
+        }
         Log("Panel ready");
     }
 

@@ -32,7 +32,8 @@ namespace UnityEngine
 		internal void SendLifecycle(string message)
 		{
 			MethodInfo m = FindMethod(GetType(), message, 0);
-			if (m != null) Engine.Invoke(this, m, null);
+			// A Start that returns IEnumerator runs as a coroutine, as in Unity.
+			if (m != null && Engine.Invoke(this, m, null) is IEnumerator routine) StartCoroutine(routine);
 		}
 
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();

@@ -204,15 +204,16 @@ namespace UnityEngine
 		#endregion
 
 		// Unity logs what a script throws and goes on with the frame.
-		internal static void Invoke(object target, MethodInfo method, object[] args)
+		internal static object Invoke(object target, MethodInfo method, object[] args)
 		{
 			try
 			{
-				method.Invoke(target, args);
+				return method.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
 				LogException(e.InnerException);
+				return null;
 			}
 		}
 

@@ -27,8 +27,7 @@ public static class TestGame
         ResetStatics(typeof(FingerGestures).Assembly, typeof(FingerGestures));
         PreviewLabs.PlayerPrefs.Folder = saveFolder;
         PreviewLabs.PlayerPrefs.Reload();
-        Scene.Build();
-        Engine.Advance(0.5f);
+        Scene.Start();
     }
 
     public static string Start()
