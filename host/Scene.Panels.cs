@@ -52,6 +52,11 @@ public static partial class Scene
         progress.Status = Label(progress.transform, "Status");
         progress.Progress = Slider(progress.transform, "Progress");
 
+        ProgressPanelUI progressPanel = Root<ProgressPanelUI>("ProgressPanelUI");
+        progressPanel.LabelTitle = Label(progressPanel.transform, "LabelTitle");
+        progressPanel.LabelStatus = Label(progressPanel.transform, "LabelStatus");
+        progressPanel.SliderStatus = Slider(progressPanel.transform, "SliderStatus");
+
     }
 
     /// <summary>A panel: its object stays active; its widgets load with the scene and hide once it is loaded.</summary>
@@ -164,6 +169,10 @@ public static partial class Scene
         hangar.ShieldStat = HangarStat(group, "ShieldStat", Stats.StatType.ShieldResistance, "HANGAR_SHIELD", data);
         hangar.SpecialStat = HangarStat(group, "SpecialStat", Stats.StatType.SpecialCharge, "HANGAR_SPECIAL", data);
         hangar.WeaponStat = HangarStat(group, "WeaponStat", Stats.StatType.WeaponModel, "HANGAR_WEAPON", data);
+        HelperStatsGraph graph = Child<HelperStatsGraph>(t, "StatsGraph");
+        graph.EngineColor = Color.green;
+        graph.AmmoColor = Color.red;
+        graph.WeaponColor = Color.yellow;
     }
 
     static UIItem_HangarStat HangarStat(Transform parent, string name, Stats.StatType type, string key, GameObject hangar)
@@ -229,6 +238,7 @@ public static partial class Scene
         hud.BonusWeaponSprite = Sprite(t, "BonusWeaponSprite");
         hud.PauseButton = Button(t, "PauseButton", hud.gameObject, "Pause");
         hud.PauseButtonBackground = Sprite(hud.PauseButton.transform, "PauseButtonBackground");
+        hud.PauseButtonBackground.spriteName = "pause";
     }
 
     static void BuildRewards()

@@ -30,7 +30,7 @@ public static partial class Scene
         Fill(Cache.Effects, typeof(DataCache.EffectType), EffectPrefab);
         Fill(Cache.EnemyBullets, typeof(DataCache.EnemyBulletType), name =>
             name.EndsWith("Curved") ? EnemyBulletPrefab<EnemyCurveBullet>(name, 30f) : EnemyBulletPrefab<EnemyStraightBullet>(name, 30f));
-        Fill(Cache.Bonus, typeof(DataCache.BonusType), name => EnemyBulletPrefab<EnemyBonus>(name, 15f));
+        Fill(Cache.Bonus, typeof(DataCache.BonusType), name => Spinning(EnemyBulletPrefab<EnemyBonus>(name, 15f)));
         // ChallengeManager only places and kills its step markers.
         Fill(Cache.Challenges, typeof(DataCache.ChallengeTypes), name => Prefab(name).AddComponent<SwarmItem>().gameObject);
     }
@@ -63,6 +63,14 @@ public static partial class Scene
         T bullet = go.AddComponent<T>();
         bullet.Speed = speed;
         bullet.SpeedUpRatio = 3f;
+        return go;
+    }
+
+    /// <summary>A pickup's model spins about screen up.</summary>
+    static GameObject Spinning(GameObject go)
+    {
+        HelperRotation spin = Child<HelperRotation>(go.transform, "Model");
+        spin.myTransform = spin.transform;
         return go;
     }
 

@@ -150,6 +150,7 @@ public class DataHangar : PanelData<DataHangar>
         Money -= Stats.GetPrice(Stat, CurrentLevel);
         DataSettings.i.SetHangarMoney(Money);
         UIHangar.UI.UpdateUI();
+        CheckUnlockedSkill();
     }
     public void BuyAmmoDamage()
     {
