@@ -27,11 +27,15 @@ public static class Commands
                 Engine.Frame();
                 break;
             case "slide":
-                Find(words[1]).GetComponent<UISlider>().sliderValue = float.Parse(words[2], Inv);
+                UISlider slider = Find(words[1]).GetComponent<UISlider>();
+                if (Usable(slider, words[1]))
+                    slider.sliderValue = float.Parse(words[2], Inv);
                 Engine.Frame();
                 break;
             case "select":
-                Find(words[1]).GetComponent<UIPopupList>().selection = string.Join(" ", words.Skip(2));
+                UIPopupList popup = Find(words[1]).GetComponent<UIPopupList>();
+                if (Usable(popup, words[1]))
+                    popup.selection = string.Join(" ", words.Skip(2));
                 Engine.Frame();
                 break;
             case "tap":
@@ -81,6 +85,15 @@ public static class Commands
         if (go == null)
             throw new ArgumentException("No object at " + path);
         return go;
+    }
+
+    /// <summary>A widget takes the player's input only while it is shown and enabled.</summary>
+    static bool Usable(Behaviour widget, string path)
+    {
+        if (widget != null && widget.enabled && widget.gameObject.activeInHierarchy)
+            return true;
+        Console.WriteLine("> " + path + " takes no input");
+        return false;
     }
 
     static void Tap()

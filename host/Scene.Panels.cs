@@ -52,7 +52,7 @@ public static partial class Scene
         progress.Status = Label(progress.transform, "Status");
         progress.Progress = Slider(progress.transform, "Progress");
 
-        ProgressPanelUI progressPanel = Root<ProgressPanelUI>("ProgressPanelUI");
+        ProgressPanelUI progressPanel = Child<ProgressPanelUI>(progress.transform, "ProgressPanelUI");
         progressPanel.LabelTitle = Label(progressPanel.transform, "LabelTitle");
         progressPanel.LabelStatus = Label(progressPanel.transform, "LabelStatus");
         progressPanel.SliderStatus = Slider(progressPanel.transform, "SliderStatus");

@@ -50,6 +50,14 @@ public static class TestGame
         Run("click UITitle/DismissButton", "wait 1");
     }
 
+    /// <summary>From the main menu into a campaign stage (zero-based world and stage), until it plays.</summary>
+    public static void PlayCampaign(int world, int stage)
+    {
+        string grid = "UICampaign/WorldGrids[" + world + "]/Stage[" + stage + "]";
+        Run("click UIMenu_Top/CampaignToggle", "wait 0.5", "click UICampaign/WorldToggles[" + world + "]", "wait 0.1",
+            "click " + grid, "click " + grid + "/PlayButton", "wait 3");
+    }
+
     public static T Find<T>(string path) where T : Component
     {
         return Engine.Find(path).GetComponent<T>();

@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+public class OptionsTests
+{
+    [Fact]
+    public void PauseFreezesTheStageAndResumeGoesOn()
+    {
+        TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.PlayCampaign(0, 0);
+        Assert.True(DataStage.i.IsPlaying);
+
+        TestGame.Run("click UIStage/PauseButton", "wait 0.5");
+        Assert.True(DataStage.i.GameIsPaused);
+        Assert.True(UIPause.IsShowing);
+        float length = DataStage.i.StageLength;
+        TestGame.Run("wait 2");
+        Assert.Equal(length, DataStage.i.StageLength);
+
+        TestGame.Run("click UIPause/ResumeButton", "wait 1");
+        Assert.False(DataStage.i.GameIsPaused);
+        Assert.False(UIPause.IsShowing);
+        Assert.True(DataStage.i.StageLength < length);
+
+        TestGame.Run("click UIStage/PauseButton", "wait 0.5", "click UIPause/ExitButton", "wait 5");
+        Assert.False(DataStage.i.IsPlaying);
+        Assert.True(UIRewards.IsShowing);
+        Assert.Equal("Stage failed", TestGame.Find<UILabel>("UIRewards/StageStatus").text);
+    }
+
+    [Fact]
+    public void AnOptionIsSavedAppliedAndFoundAgain()
+    {
+        string save = TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Bottom/OptionsToggle", "wait 0.5", "slide UIOptions/MusicBar 0.8", "select UIOptions/DifficultyList Hard");
+        Assert.Equal(0.8f, DataMusic.i.FrontAudio.volume, 3);
+
+        TestGame.Start(save);
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Bottom/OptionsToggle", "wait 0.5");
+        Assert.Equal(0.8f, TestGame.Find<UISlider>("UIOptions/MusicBar").sliderValue, 3);
+        Assert.Equal("Hard", TestGame.Find<UIPopupList>("UIOptions/DifficultyList").selection);
+
+        TestGame.PlayCampaign(0, 0);
+        Assert.Equal(DataStage.DifficultyMode.Hard, DataStage.i.Difficulty);
+    }
+
+    [Fact]
+    public void SpanishChangesTheTextsAndIsKept()
+    {
+        string save = TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Bottom/OptionsToggle", "wait 0.5", "select UIOptions/LanguageList Spanish", "wait 0.5");
+        Assert.Equal("Fácil", TestGame.Find<UIPopupList>("UIOptions/DifficultyList").items[0]);
+        Assert.Equal("Español", TestGame.Find<UIPopupList>("UIOptions/LanguageList").selection);
+
+        TestGame.Start(save);
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Bottom/ExitToggle", "wait 0.5");
+        Assert.Equal("¿Quieres salir del juego?", TestGame.Find<UILabel>("UIDialog/Message").text);
+    }
+
+    [Fact]
+    public void ZoomLandscapeAndDifficultyAreLockedInAStage()
+    {
+        TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.PlayCampaign(0, 0);
+        TestGame.Run("click UIStage/PauseButton", "wait 0.5", "click UIPause/OptionsButton", "wait 0.5");
+        Assert.True(UIOptions.IsShowing);
+
+        TestGame.Run("slide UIOptions/ZoomBar 1", "click UIOptions/LandcapeToggle", "select UIOptions/DifficultyList Insane", "slide UIOptions/MusicBar 0.2", "wait 0.5");
+        Assert.Equal(2, DataOptions.i.Zoom);
+        Assert.True(DataOptions.i.Landscape);
+        Assert.Equal(1, DataOptions.i.Difficulty);
+        Assert.Equal(0.2f, DataOptions.i.MusicVolume, 3);
+    }
+}
