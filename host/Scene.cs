@@ -235,6 +235,8 @@ public static partial class Scene
     {
         Player = Root<DataPlayer>("Player");
         Player.gameObject.layer = LayerPlayer;
+        // The enemies' lasers find the ship by this collider.
+        Player.gameObject.AddComponent<SphereCollider>().radius = 3f;
         Transform t = Player.transform;
         t.position = new Vector3(0, -60, PlayDepth);
 
@@ -251,10 +253,9 @@ public static partial class Scene
         // The collision grids: points around the hull, and two shield rings.
         RaycastCollisionManager grids = Child<RaycastCollisionManager>(t, "CollisionManager");
         grids.Data.TargetLayer = 1 << LayerEnemyBullet;
-        grids.Data.CheckForCollisions = false;
+        grids.Data.CheckForCollisions = true;
         grids.Data.InterpolationSteps = 2;
         grids.Data.ShowDebugMessages = false;
-        grids.Data.TimeBeteewnSameObjectHit = 1f;
         grids.Data.CollisionGrids = new Transform[] { Grid(t, "HULL", 3f, 8), Grid(t, "SHIELD", 7f, 12), Grid(t, "SHIELD_BIG", 11f, 16) };
         grids.Data.DisabledGridNames = new List<string> { "SHIELD", "SHIELD_BIG" };
         grids.Data.Receivers = new RaycastCollisionReceiver[] { Player };

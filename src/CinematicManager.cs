@@ -115,6 +115,7 @@ public class CinematicManager : PanelData<CinematicManager>
 		
 		// Inicializo mis managers
 		MANAGERS.Cinematics = this;
+		i = this;
 	}
 	
 	bool Validated()
