@@ -656,7 +656,8 @@ public class DataPlayer : HelperHitEntity {
 		Data.ClearAllBonus();
 		EffectOneShoot eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Explosion_Player) as EffectOneShoot;
 		eff.Reset(myT.position);
-		PanelData<DataStage>.i.FinishStage(false);
+		// Once the stage has finished, a death only cuts short its wait for the last bullets.
+		if (PanelData<DataStage>.i.IsPlaying) PanelData<DataStage>.i.FinishStage(false);
 	}
 	
 	public void SetModelVisibility(bool status) {

@@ -39,6 +39,29 @@ namespace UnityEngine
 		// Whether a sphere at point with that radius touches the shape.
 		internal abstract bool Overlaps(Vector3 point, float radius);
 
+		// A sphere around the shape, in world space.
+		internal abstract void Bound(out Vector3 center, out float radius);
+
+		// Bounds are taken once a frame, with a margin for what moves during the frame, to skip the
+		// shapes a sweep passes far from.
+		const float BoundMargin = 5f;
+		int boundFrame = -1;
+		Vector3 boundCenter;
+		float boundRadius;
+
+		internal bool Near(Vector3 origin, Vector3 direction, float maxDistance, float radius)
+		{
+			if (boundFrame != Engine.frameCount)
+			{
+				Bound(out boundCenter, out boundRadius);
+				boundFrame = Engine.frameCount;
+			}
+			Vector3 m = boundCenter - origin;
+			float t = Math.Min(Math.Max(Vector3.Dot(m, direction), 0f), maxDistance);
+			float reach = boundRadius + radius + BoundMargin;
+			return (m - direction * t).sqrMagnitude <= reach * reach;
+		}
+
 		protected static float MaxAbs(Vector3 v) { return Math.Max(Math.Abs(v.x), Math.Max(Math.Abs(v.y), Math.Abs(v.z))); }
 
 		protected static bool RaySphere(Vector3 origin, Vector3 direction, Vector3 center, float radius, out float distance, out Vector3 normal)
@@ -73,6 +96,12 @@ namespace UnityEngine
 		internal override bool Overlaps(Vector3 point, float r)
 		{
 			return (point - WorldCenter).magnitude <= WorldRadius + r;
+		}
+
+		internal override void Bound(out Vector3 c, out float r)
+		{
+			c = WorldCenter;
+			r = WorldRadius;
 		}
 	}
 
@@ -143,6 +172,12 @@ namespace UnityEngine
 			Vector3 p = ToLocal(point), half = HalfSize;
 			Vector3 outside = new Vector3(Math.Max(Math.Abs(p.x) - half.x, 0f), Math.Max(Math.Abs(p.y) - half.y, 0f), Math.Max(Math.Abs(p.z) - half.z, 0f));
 			return outside.magnitude <= r;
+		}
+
+		internal override void Bound(out Vector3 c, out float r)
+		{
+			c = transform.TransformPoint(center);
+			r = HalfSize.magnitude;
 		}
 	}
 
@@ -224,6 +259,14 @@ namespace UnityEngine
 			WorldShape(out a, out b, out r);
 			return (point - ClosestOnSegment(point, a, b)).magnitude <= r + extra;
 		}
+
+		internal override void Bound(out Vector3 c, out float r)
+		{
+			Vector3 a, b;
+			WorldShape(out a, out b, out r);
+			c = (a + b) * 0.5f;
+			r += (a - b).magnitude * 0.5f;
+		}
 	}
 
 	public static class Physics
@@ -245,14 +288,39 @@ namespace UnityEngine
 			return Sweep(origins, radius, direction, maxDistance, layerMask);
 		}
 
+		static int candidatesFrame = -1;
+		static readonly Dictionary<int, List<Collider>> candidates = new Dictionary<int, List<Collider>>();
+
+		// The colliders of a layer mask that are switched on, taken once a frame.
+		static List<Collider> Candidates(int layerMask)
+		{
+			if (candidatesFrame != Engine.frameCount)
+			{
+				candidates.Clear();
+				candidatesFrame = Engine.frameCount;
+			}
+			List<Collider> list;
+			if (!candidates.TryGetValue(layerMask, out list))
+			{
+				list = new List<Collider>();
+				foreach (Collider c in Engine.colliders)
+					if ((layerMask & (1 << c.gameObject.layer)) != 0 && !c.destroyed && c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
+				candidates[layerMask] = list;
+			}
+			return list;
+		}
+
 		static RaycastHit[] Sweep(Vector3[] origins, float radius, Vector3 direction, float maxDistance, int layerMask)
 		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			if (direction.sqrMagnitude < 1e-12f) return hits.ToArray();
+			List<RaycastHit> hits = null;
+			if (direction.sqrMagnitude < 1e-12f) return new RaycastHit[0];
 			Vector3 dir = direction.normalized;
-			foreach (Collider c in Engine.colliders.ToArray())
+			float reach = maxDistance + (origins[origins.Length - 1] - origins[0]).magnitude;
+			List<Collider> colliders = Candidates(layerMask);
+			for (int n = 0; n < colliders.Count; n++)
 			{
-				if (c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				Collider c = colliders[n];
+				if (c.destroyed || !c.enabled || !c.Near(origins[0], dir, reach, radius) || !c.gameObject.activeInHierarchy) continue;
 				RaycastHit hit = new RaycastHit { hitCollider = c, distance = float.PositiveInfinity };
 				foreach (Vector3 origin in origins)
 				{
@@ -272,9 +340,9 @@ namespace UnityEngine
 						hit.point = origin + dir * distance - normal * radius;
 					}
 				}
-				if (!float.IsPositiveInfinity(hit.distance)) hits.Add(hit);
+				if (!float.IsPositiveInfinity(hit.distance)) (hits = hits ?? new List<RaycastHit>()).Add(hit);
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hits == null ? new RaycastHit[0] : hits.OrderBy(h => h.distance).ToArray();
 		}
 	}
 }
