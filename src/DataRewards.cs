@@ -87,7 +87,7 @@ public class DataRewards : PanelData<DataRewards>
 
         Log("Calculating stage status");
         this.Level = PanelData<DataStage>.i.CurrentLevel;
-        this.InitialLevel = PanelData<DataHangar>.i.GetStageLevelFromHangarStats(false);
+        this.InitialLevel = PanelData<DataHangar>.i.GetStageLevelFromHangarStats(false) + 1;
         this.CurrentWorld = PanelData<DataStage>.i.CurrentWorld - 1;
         this.CurrentStage = PanelData<DataStage>.i.CurrentStage - 1;
         // Fraction of the stage length covered, clamped to 0..1; with a max length of 200 and 50
