@@ -89,7 +89,7 @@ public class AIProxy : MonoBehaviour
 
     /// <summary>
     /// Readies the AI for a spawn. Also called by EnemyManagerBoss3.DetachAis on a live boss, so
-    /// IsIndependent goes back to the scene's value only when the owner is not yet active.
+    /// IsIndependent and the sync go back to their start only when the owner is not yet active.
     /// IsHenchman is left alone: EnemyManager sets and clears it.
     /// </summary>
     public void Reset(int index)
@@ -110,9 +110,13 @@ public class AIProxy : MonoBehaviour
         }
         Level = PanelData<DataStage>.i.CurrentLevel;
 
+        // A live boss also keeps the synced attack it has handed out, or the AIs waiting on it
+        // would wait for ever.
         if (!myOwner.ImActive)
         {
             IsIndependent = defaultIsIndependent;
+            SyncOn = false;
+            SyncAttack = HelperSkillAttack.AttackType.None;
         }
         // EnemyManager.Reset may have demoted the elite on a previous spawn.
         IsElite = defaultIsElite;
@@ -120,8 +124,6 @@ public class AIProxy : MonoBehaviour
         IsChasing = defaultIsChasing;
         IsFiring = false;
         IsFiringLaser = false;
-        SyncOn = false;
-        SyncAttack = HelperSkillAttack.AttackType.None;
 
         // Bosses and henchmen never run out of actions, so they never leave the stage on their own.
         if (IsBoss || IsSuperBoss || IsHenchman)

@@ -180,10 +180,63 @@ public class CinematicManager : PanelData<CinematicManager>
 		return new Vector3(minX + ((maxX - minX) / 2.0f), minY + ((maxY - minY) / 2.0f), DataPlayer.i.GameDepthPlane);
 	}
 	
+	// The charge glows at the guns while a special keeps a laser charged.
+	private List<EffectLoop> bossCharge = new List<EffectLoop>();
+	private List<EffectLoop> playerCharge = new List<EffectLoop>();
+	
 	void LasersStatusBoss(EnemyManager boss, bool chargeStatus, bool laserStatus) {
+		
+		Transform[] guns = new Transform[boss.AIs.Length];
+		for(int i = 0; i < guns.Length; i++)
+		{	guns[i] = boss.AIs[i].GunPosition;	}
+		
+		SwitchCharge(bossCharge, guns, DataCache.EffectType.EnemyLaserShootPoint, chargeStatus);
+		SwitchLaser(boss.Laser, chargeStatus, laserStatus);
 	}
 	
 	void LasersStatusPlayer(DataPlayer player, bool chargeStatus, bool laserStatus) {
+		
+		SwitchCharge(playerCharge, new Transform[] { player.GunPosition }, DataCache.EffectType.PlayerLaserShootPoint, chargeStatus);
+		SwitchLaser(player.LaserOverLoad, chargeStatus, laserStatus);
+	}
+	
+	void SwitchCharge(List<EffectLoop> charge, Transform[] guns, DataCache.EffectType effect, bool status) {
+		
+		if(status && charge.Count == 0) {
+			
+			for(int i = 0; i < guns.Length; i++) {
+				
+				EffectLoop glow = PanelData<DataCache>.i.Effects.ActivateItem((int)effect) as EffectLoop;
+				glow.Relocate(guns[i]);
+				charge.Add(glow);
+			}
+		}
+		else if(!status) {
+			
+			for(int i = 0; i < charge.Count; i++)
+			{	charge[i].Kill();	}
+			charge.Clear();
+		}
+	}
+	
+	void SwitchLaser(HelperLaser laser, bool chargeStatus, bool laserStatus) {
+		
+		if(laser == null)
+		{	return;	}
+		
+		if(!laserStatus) {
+			
+			laser.Disable();
+			return;
+		}
+		
+		// A scene stops game time (EnterCinematicStatus), which the laser's own charge runs on, so
+		// a laser the scene has already charged fires at once.
+		float chargeTime = laser.ScaleChargeTime;
+		if(chargeStatus)
+		{	laser.ScaleChargeTime = 0.0f;	}
+		laser.Enable();
+		laser.ScaleChargeTime = chargeTime;
 	}
 		
 	float RandomDirection() {
@@ -316,12 +369,21 @@ public class CinematicManager : PanelData<CinematicManager>
 	
 	public System.Collections.IEnumerator ShowPlayerChallenge() {
 		
-		yield break;
+		// The specials tell an offensive clear (Attacked: the player strikes back) from a defensive
+		// one (Defended); which of the two the player is asked for is drawn at even odds.
+		if(Random.Range(0.0f, 1.0f) < 0.5f) {
+			
+			yield return MANAGERS.Challenge.StartCoroutine(MANAGERS.Challenge.PrepareData(ChallengeOfensiveActionCount, ChallengeOfensiveTime, true));
+		}
+		else {
+			
+			yield return StartCoroutine(ShowPlayerChallenge(ChallengeDefensiveActionCount, ChallengeDefensiveTime));
+		}
 	}
 	
 	public System.Collections.IEnumerator ShowPlayerChallenge(int actionCount, float actionTime) {
 		
-		yield break;
+		yield return MANAGERS.Challenge.StartCoroutine(MANAGERS.Challenge.PrepareData(actionCount, actionTime, false));
 	}
 	
 	

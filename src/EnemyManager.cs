@@ -462,7 +462,7 @@ public class EnemyManager : HelperHitEntity
             PanelData<DataStage>.i.EnemyList.Remove(myT);
             PanelData<DataStage>.i.CurrentEnemyCount--;
 
-            if (AiIsBoss())
+            if (AiIsBoss() && PanelData<DataStage>.i.CurrentBoss == this)
             {
                 PanelData<DataStage>.i.CurrentBoss = null;
             }
@@ -532,6 +532,8 @@ public class EnemyManager : HelperHitEntity
 			case DataCache.EnemyType.BOSS_1S:
             case DataCache.EnemyType.BOSS_2C:
             case DataCache.EnemyType.BOSS_2S:
+            case DataCache.EnemyType.BOSS_3C:
+            case DataCache.EnemyType.BOSS_3S:
                 SpecialCount = 1;
 				break;
 		}
@@ -968,7 +970,9 @@ public class EnemyManager : HelperHitEntity
         if (AiIsBoss() && !DataPlayer.i.Data.IsDead && PanelData<DataStage>.i.IsPlaying)
         {
             PanelData<DataStage>.i.BeatenBosses++;
-            PanelData<DataStage>.i.IsInBoss = false;
+            // In campaign the dying BOSS_4S hands its stage to BOSS_5 (BOSS410_EXIT), so the stage
+            // stays in boss.
+            PanelData<DataStage>.i.IsInBoss = EnemyType == DataCache.EnemyType.BOSS_4S && PanelData<DataStage>.i.CurrentGameType == DataStage.GameType.Campaign;
             // In campaign, any boss except BOSS_4S clears the stage. In boss battle, the stage
             // clears only once every pending boss is beaten.
             if (((PanelData<DataStage>.i.CurrentGameType == DataStage.GameType.Campaign) && EnemyType!=  DataCache.EnemyType.BOSS_4S )|| ((PanelData<DataStage>.i.CurrentGameType == DataStage.GameType.BossBattle) && PanelData<DataStage>.i.BeatenBosses == PanelData<DataStage>.i.PendingBosses.Count))

@@ -8,12 +8,12 @@ public class EnemyManagerBoss4 : EnemyManager
 {
 	protected override void OnStateChange()
 	{
-		if (EnemyType == DataCache.EnemyType.BOSS_4S && State == SwarmItem.STATE.SPAWNING)
+		base.OnStateChange();
+
+		if (EnemyType == DataCache.EnemyType.BOSS_4S && State == SwarmItem.STATE.Active)
 		{
 			StartCoroutine(RepositionAis());
 		}
-
-		base.OnStateChange();
 	}
 
 	private IEnumerator RepositionAis()

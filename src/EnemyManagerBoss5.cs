@@ -190,7 +190,7 @@ public class EnemyManagerBoss5 : EnemyManager
 			return;
 		}
 
-		if (State == SwarmItem.STATE.DYING)
+		if (State == SwarmItem.STATE.Inactive)
 		{
 			EnemyManager.MeshLook(DataPlayer.i.transform.position + (Vector3.up * 10), DataPlayer.i.transform, 180);
 
@@ -198,7 +198,7 @@ public class EnemyManagerBoss5 : EnemyManager
 		}
 		else
 		{
-			// Any state other than DYING restarts the boss at tier A.
+			// Activation restarts the boss at tier A.
 			ChangeTier(AIProxy.EnemyTierType.BOSS_5A);
 
 			//| Cooldown scalation

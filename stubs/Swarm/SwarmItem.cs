@@ -3,14 +3,10 @@ using UnityEngine;
 
 public class SwarmItem : MonoBehaviour
 {
-	// Only Inactive and Active are set by the pool; SPAWNING and DYING are named by game code that checks
-	// for them.
 	public enum STATE
 	{
 		Inactive,
 		Active,
-		SPAWNING,
-		DYING,
 	}
 
 	protected STATE _state;
