@@ -4,20 +4,6 @@ using Xunit;
 
 public class AITests
 {
-    /// <summary>A campaign stage with the spawners stopped and the screen cleared; the ship neither fires nor dies.</summary>
-    static void QuietStage()
-    {
-        string save = TestGame.Start();
-        DataSettings.i.SetStatValue("HANGAR_SHIELDRESISTANCE", 150);
-        TestGame.Start(save);
-        TestGame.ToMenu();
-        TestGame.PlayCampaign(0, 0);
-        DataCache.i.StopSpawning();
-        DataCache.i.ClearAll();
-        DataPlayer.i.StopShooting();
-        TestGame.Run("wait 3");
-    }
-
     static int BulletsOf(EnemyManager enemy)
     {
         return DataStage.i.EnemyBullets.Count(b => b.myOwner == enemy);
@@ -26,7 +12,7 @@ public class AITests
     [Fact]
     public void AnEnemySpendsItsActionsOnAttacksThenLeavesTheStage()
     {
-        QuietStage();
+        TestGame.QuietStage(TestGame.VeteranSave());
         EnemyManager enemy = DataCache.i.Enemies.ActivateItem((int)DataCache.EnemyType.Tier1A) as EnemyManager;
         AIProxy ai = enemy.AIs[0];
         float actions = ai.ActionsLeft;
@@ -49,7 +35,7 @@ public class AITests
     [Fact]
     public void ASyncedAttackWaitsForEveryAI()
     {
-        QuietStage();
+        TestGame.QuietStage(TestGame.VeteranSave());
         EnemyManager boss = DataCache.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_1B) as EnemyManager;
         TestGame.Run("wait 2");
         // The AIs are driven by hand here.

@@ -4,14 +4,6 @@ using Xunit;
 
 public class CampaignTests
 {
-    /// <summary>A save whose ship has a strong shield, as a player who upgraded it would have.</summary>
-    static string VeteranSave()
-    {
-        string save = TestGame.Start();
-        DataSettings.i.SetStatValue("HANGAR_SHIELDRESISTANCE", 150);
-        return save;
-    }
-
     /// <summary>Plays on, moving the ship from side to side, until the rewards show.</summary>
     static void PlayUntilRewards()
     {
@@ -23,7 +15,7 @@ public class CampaignTests
     [Fact]
     public void AClearedStagePaysItsRewardsAndOpensTheNextStages()
     {
-        string save = VeteranSave();
+        string save = TestGame.VeteranSave();
         TestGame.Start(save);
         TestGame.ToMenu();
         TestGame.PlayCampaign(0, 0);
@@ -69,7 +61,7 @@ public class CampaignTests
     [Fact]
     public void TheDoubleTapFiresTheOverloadOnlyWithHalfTheEnergy()
     {
-        TestGame.Start(VeteranSave());
+        TestGame.Start(TestGame.VeteranSave());
         TestGame.ToMenu();
         TestGame.PlayCampaign(0, 0);
         TestGame.Run("doubletap", "wait 0.1");

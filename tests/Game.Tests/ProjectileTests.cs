@@ -3,22 +3,10 @@ using Xunit;
 
 public class ProjectileTests
 {
-    /// <summary>A campaign stage with the spawners stopped and the screen cleared, the ship not firing.</summary>
-    static void QuietStage()
-    {
-        TestGame.Start();
-        TestGame.ToMenu();
-        TestGame.PlayCampaign(0, 0);
-        DataCache.i.StopSpawning();
-        DataCache.i.ClearAll();
-        DataPlayer.i.StopShooting();
-        TestGame.Run("wait 3");
-    }
-
     [Fact]
     public void APlayerBulletHitsTheEnemyInItsPathAndGoesBackToItsPool()
     {
-        QuietStage();
+        TestGame.QuietStage(TestGame.Start());
         EnemyManager enemy = DataCache.i.Enemies.ActivateItem((int)DataCache.EnemyType.Tier1A) as EnemyManager;
         TestGame.Run("wait 1");
         iTween.Stop(enemy.gameObject);
@@ -40,7 +28,7 @@ public class ProjectileTests
     [Fact]
     public void AnEnemyBulletFoundByTheHullGridLowersTheHull()
     {
-        QuietStage();
+        TestGame.QuietStage(TestGame.Start());
         float hull = DataPlayer.i.Data.Hull;
         EnemyStraightBullet bullet = DataCache.i.EnemyBullets.ActivateItem((int)DataCache.EnemyBulletType.Gun) as EnemyStraightBullet;
         bullet.Clean();
@@ -57,7 +45,7 @@ public class ProjectileTests
     [Fact]
     public void ACoinFallingOnTheShipIsPickedUp()
     {
-        QuietStage();
+        TestGame.QuietStage(TestGame.Start());
         int money = DataPlayer.i.Data.Money;
         SwarmItem coin = DataCache.i.Bonus.ActivateItem((int)DataCache.BonusType.Coin);
         coin.transform.position = DataPlayer.i.transform.position + Vector3.up * 10f;

@@ -13,9 +13,16 @@ using Xunit;
 /// </summary>
 public static class TestGame
 {
+    static readonly string SaveRoot = Path.Combine(Path.GetTempPath(), "game-tests");
+    static bool saveRootCleared;
+
+    /// <summary>An empty save folder; the folders of an earlier test run go at the first.</summary>
     public static string NewSaveFolder()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        if (!saveRootCleared && Directory.Exists(SaveRoot))
+            Directory.Delete(SaveRoot, true);
+        saveRootCleared = true;
+        string folder = Path.Combine(SaveRoot, Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         return folder;
     }
@@ -56,6 +63,26 @@ public static class TestGame
         string grid = "UICampaign/WorldGrids[" + world + "]/Stage[" + stage + "]";
         Run("click UIMenu_Top/CampaignToggle", "wait 0.5", "click UICampaign/WorldToggles[" + world + "]", "wait 0.1",
             "click " + grid, "click " + grid + "/PlayButton", "wait 3");
+    }
+
+    /// <summary>A save whose ship has a strong shield, as a player who upgraded it would have.</summary>
+    public static string VeteranSave()
+    {
+        string save = Start();
+        DataSettings.i.SetStatValue("HANGAR_SHIELDRESISTANCE", 150);
+        return save;
+    }
+
+    /// <summary>Stage 1-1 on that save, with the spawners stopped and the screen cleared, the ship not firing.</summary>
+    public static void QuietStage(string save)
+    {
+        Start(save);
+        ToMenu();
+        PlayCampaign(0, 0);
+        DataCache.i.StopSpawning();
+        DataCache.i.ClearAll();
+        DataPlayer.i.StopShooting();
+        Run("wait 3");
     }
 
     public static T Find<T>(string path) where T : Component
