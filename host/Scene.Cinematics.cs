@@ -10,7 +10,7 @@ public static partial class Scene
     {
         CinematicManager cinematics = Root<CinematicManager>("CinematicManager");
         Transform t = cinematics.transform;
-        cinematics.MainCamera = GameObjectOf<DataCamera>().GetComponent<DataCamera>().mainCamera;
+        cinematics.MainCamera = CameraData.mainCamera;
         cinematics.CommonPlayerPositionInSpecial = Child(t, "CommonPlayerPositionInSpecial", new Vector3(0, -30, PlayDepth)).transform;
         cinematics.CommonBossPositionInSpecial = Child(t, "CommonBossPositionInSpecial", new Vector3(0, 30, PlayDepth)).transform;
         cinematics.CommonCameraPositionInPlayerSpecial = Child(t, "CommonCameraPositionInPlayerSpecial", new Vector3(0, -60, PlayDepth - 30)).transform;

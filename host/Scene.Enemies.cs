@@ -32,7 +32,7 @@ public static partial class Scene
         new[] { 53, 54, 55 }, new[] { 56, 57, 58 }, new[] { 59, 60, 61 }, new[] { 62, 63, 64, 65, 66, 67 }
     };
 
-    static partial void BuildEnemies()
+    static void BuildEnemies()
     {
         Fill(Cache.Enemies, typeof(DataCache.EnemyType), EnemyPrefab);
     }

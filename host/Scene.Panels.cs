@@ -41,11 +41,10 @@ public static partial class Scene
         BuildRewards();
 
         UIDialog dialog = Panel<UIDialog>("UIDialog");
-        GameObject dialogData = GameObjectOf<DataDialog>();
         dialog.Title = Label(dialog.transform, "Title");
         dialog.Message = Label(dialog.transform, "Message");
-        dialog.FirstOption = Button(dialog.transform, "FirstOption", dialogData, "FirstButtonSelected").gameObject.AddComponent<UILabel>();
-        dialog.SecondOption = Button(dialog.transform, "SecondOption", dialogData, "SecondButtonSelected").gameObject.AddComponent<UILabel>();
+        dialog.FirstOption = Button(dialog.transform, "FirstOption", Dialog.gameObject, "FirstButtonSelected").gameObject.AddComponent<UILabel>();
+        dialog.SecondOption = Button(dialog.transform, "SecondOption", Dialog.gameObject, "SecondButtonSelected").gameObject.AddComponent<UILabel>();
 
         UIProgress progress = Panel<UIProgress>("UIProgress");
         progress.Title = Label(progress.transform, "Title");
@@ -63,14 +62,6 @@ public static partial class Scene
     static T Panel<T>(string name) where T : Component
     {
         return Root<T>(name);
-    }
-
-    static GameObject GameObjectOf<T>() where T : Component
-    {
-        foreach (GameObject root in roots)
-            if (root.GetComponent<T>() != null)
-                return root;
-        return null;
     }
 
     static void BuildCampaign()
@@ -162,13 +153,12 @@ public static partial class Scene
         UIHangar hangar = Panel<UIHangar>("UIHangar");
         Transform t = hangar.transform;
         Transform group = Child(t, "Stats").transform;
-        GameObject data = GameObjectOf<DataHangar>();
         hangar.MoneyLabel = Label(t, "MoneyLabel");
-        hangar.AmmoStat = HangarStat(group, "AmmoStat", Stats.StatType.AmmoDamage, "HANGAR_AMMO", data);
-        hangar.CriticalStat = HangarStat(group, "CriticalStat", Stats.StatType.CriticalDamage, "HANGAR_CRITICAL", data);
-        hangar.ShieldStat = HangarStat(group, "ShieldStat", Stats.StatType.ShieldResistance, "HANGAR_SHIELD", data);
-        hangar.SpecialStat = HangarStat(group, "SpecialStat", Stats.StatType.SpecialCharge, "HANGAR_SPECIAL", data);
-        hangar.WeaponStat = HangarStat(group, "WeaponStat", Stats.StatType.WeaponModel, "HANGAR_WEAPON", data);
+        hangar.AmmoStat = HangarStat(group, "AmmoStat", Stats.StatType.AmmoDamage, "HANGAR_AMMO", Hangar.gameObject);
+        hangar.CriticalStat = HangarStat(group, "CriticalStat", Stats.StatType.CriticalDamage, "HANGAR_CRITICAL", Hangar.gameObject);
+        hangar.ShieldStat = HangarStat(group, "ShieldStat", Stats.StatType.ShieldResistance, "HANGAR_SHIELD", Hangar.gameObject);
+        hangar.SpecialStat = HangarStat(group, "SpecialStat", Stats.StatType.SpecialCharge, "HANGAR_SPECIAL", Hangar.gameObject);
+        hangar.WeaponStat = HangarStat(group, "WeaponStat", Stats.StatType.WeaponModel, "HANGAR_WEAPON", Hangar.gameObject);
         HelperStatsGraph graph = Child<HelperStatsGraph>(t, "StatsGraph");
         graph.EngineColor = Color.green;
         graph.AmmoColor = Color.red;

@@ -24,7 +24,7 @@ public static partial class Scene
         DataCache.EffectType.StatusChangeBoss
     };
 
-    static partial void BuildProjectiles()
+    static void BuildProjectiles()
     {
         Fill(Cache.PlayerBullets, typeof(DataCache.PlayerBulletType), PlayerBulletPrefab);
         Fill(Cache.Effects, typeof(DataCache.EffectType), EffectPrefab);

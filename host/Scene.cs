@@ -150,22 +150,23 @@ public static partial class Scene
 
     #region Managers
 
-    public static DataGame Game;
-    public static DataStage Stage;
+    static DataCamera CameraData;
+    static DataDialog Dialog;
+    static DataHangar Hangar;
     public static DataCache Cache;
 
     static void BuildManagers()
     {
         // Settings before options, options before the stage and music that read them.
-        Game = Root<DataGame>("DataGame");
+        Root<DataGame>("DataGame");
         Root<DataSettings>("DataSettings");
         Root<DataOptions>("DataOptions");
-        Root<DataHangar>("DataHangar");
+        Hangar = Root<DataHangar>("DataHangar");
         Root<DataMap>("DataMap");
-        Root<DataDialog>("DataDialog");
+        Dialog = Root<DataDialog>("DataDialog");
         Root<DataRewards>("DataRewards");
 
-        Stage = Root<DataStage>("DataStage");
+        DataStage Stage = Root<DataStage>("DataStage");
         Stage.PlayerStartPosition = Child(Stage.transform, "PlayerStartPosition", new Vector3(0, -30, PlayDepth));
         Stage.PlayerRespawnPosition = Child(Stage.transform, "PlayerRespawnPosition", new Vector3(0, -30, PlayDepth));
         Stage.BossSpawnPoint = Child(Stage.transform, "BossSpawnPoint", new Vector3(0, 60, PlayDepth)).transform;
@@ -173,7 +174,7 @@ public static partial class Scene
 
     static void BuildCamera()
     {
-        DataCamera data = Root<DataCamera>("DataCamera");
+        DataCamera data = CameraData = Root<DataCamera>("DataCamera");
         Transform t = data.transform;
 
         data.mainCamera = Child<Camera>(t, "mainCamera");
@@ -295,8 +296,6 @@ public static partial class Scene
         Cache.Enemies = Child<SwarmItemManager>(t, "Enemies");
         Cache.Bonus = Child<SwarmItemManager>(t, "Bonus");
         Cache.Challenges = Child<SwarmItemManager>(t, "Challenges");
-        foreach (SwarmItemManager pool in new SwarmItemManager[] { Cache.PlayerBullets, Cache.Effects, Cache.EnemyBullets, Cache.Enemies, Cache.Bonus, Cache.Challenges })
-            pool.itemPrefabs = new SwarmItemManager.PrefabItem[0];
 
         BuildProjectiles();
         BuildEnemies();
@@ -311,9 +310,6 @@ public static partial class Scene
         for (int n = 0; n < names.Length; n++)
             pool.itemPrefabs[n] = new SwarmItemManager.PrefabItem { prefab = prefab(names[n]), maxItemCount = 0 };
     }
-
-    static partial void BuildProjectiles();
-    static partial void BuildEnemies();
 
     #endregion
 }

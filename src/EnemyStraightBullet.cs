@@ -18,16 +18,9 @@ public class EnemyStraightBullet : SwarmItem
 
 	private float speedRatio = 1f;
 	private bool killPending;
-	private Transform _myTransform;
-
 	public Transform myTransform
 	{
-		get
-		{
-			if (_myTransform == null)
-				_myTransform = transform;
-			return _myTransform;
-		}
+		get { return _thisTransform; }
 	}
 
 	/// <summary>

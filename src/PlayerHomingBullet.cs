@@ -9,15 +9,8 @@ public class PlayerHomingBullet : SwarmItem
 {
 	public GameObject myTrail;
 
-	private Transform _myTransform;
-
 	public Transform myTransform
 	{
-		get
-		{
-			if (_myTransform == null)
-				_myTransform = transform;
-			return _myTransform;
-		}
+		get { return _thisTransform; }
 	}
 }

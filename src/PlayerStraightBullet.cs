@@ -14,16 +14,9 @@ public class PlayerStraightBullet : SwarmItem
 
 	private bool isCritical;
 	private bool killPending;
-	private Transform _myTransform;
-
 	public Transform myTransform
 	{
-		get
-		{
-			if (_myTransform == null)
-				_myTransform = transform;
-			return _myTransform;
-		}
+		get { return _thisTransform; }
 	}
 
 	public override void Initialize(SwarmItemManager swarmItemManager, int prefabIndex, bool debugEvents)
