@@ -13,29 +13,61 @@ public static class Commands
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     static Vector2 FingerPosition { get { return new Vector2(Screen.width / 2f, Screen.height / 2f); } }
 
+    /// <summary>A typing slip: the command can't be carried out as typed. The start says so and goes on.</summary>
+    class SlipException : Exception
+    {
+        public SlipException(string message) : base(message) { }
+    }
+
     /// <summary>Runs one command line; false once the game should end.</summary>
     public static bool Run(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
             return true;
+        try
+        {
+            if (!Execute(words))
+                return false;
+        }
+        catch (SlipException slip)
+        {
+            Console.WriteLine("> " + slip.Message);
+        }
+        return !Application.HasQuit;
+    }
+
+    /// <summary>Carries out one command; false for quit.</summary>
+    static bool Execute(string[] words)
+    {
         switch (words[0])
         {
             case "click":
-                if (!UICamera.Click(Find(words[1])))
+                GameObject clicked = Find(Arg(words, 1));
+                UICheckbox checkbox = clicked.GetComponent<UICheckbox>();
+                if (!clicked.activeInHierarchy)
                     Console.WriteLine("> nothing to click at " + words[1]);
+                else if ((checkbox != null && !checkbox.enabled) || !UICamera.Click(clicked))
+                    Console.WriteLine("> " + words[1] + " takes no input");
                 Engine.Frame();
                 break;
             case "slide":
-                UISlider slider = Find(words[1]).GetComponent<UISlider>();
+                UISlider slider = Find(Arg(words, 1)).GetComponent<UISlider>();
+                float value = Number(words, 2);
                 if (Usable(slider, words[1]))
-                    slider.sliderValue = float.Parse(words[2], Inv);
+                    slider.sliderValue = value;
                 Engine.Frame();
                 break;
             case "select":
-                UIPopupList popup = Find(words[1]).GetComponent<UIPopupList>();
+                UIPopupList popup = Find(Arg(words, 1)).GetComponent<UIPopupList>();
+                string item = string.Join(" ", words.Skip(2));
                 if (Usable(popup, words[1]))
-                    popup.selection = string.Join(" ", words.Skip(2));
+                {
+                    // A popup list offers only its items.
+                    if (!popup.items.Contains(item))
+                        throw new SlipException("no item \"" + item + "\" in " + words[1]);
+                    popup.selection = item;
+                }
                 Engine.Frame();
                 break;
             case "tap":
@@ -49,23 +81,24 @@ public static class Commands
                 Engine.Frame();
                 break;
             case "swipe":
-                FingerGestures.RaiseFingerSwipe(0, FingerPosition, ParseDirection(words[1]), 1000f);
+                FingerGestures.RaiseFingerSwipe(0, FingerPosition, ParseDirection(Arg(words, 1)), 1000f);
                 Engine.Frame();
                 break;
             case "drag":
-                Vector2 delta = new Vector2(float.Parse(words[1], Inv), float.Parse(words[2], Inv));
+                Vector2 delta = new Vector2(Number(words, 1), Number(words, 2));
                 FingerGestures.RaiseFingerDragMove(0, FingerPosition + delta, delta);
                 Engine.Frame();
                 break;
             case "axis":
-                Input.SetAxis("Horizontal", float.Parse(words[1], Inv));
-                Input.SetAxis("Vertical", float.Parse(words[2], Inv));
+                Vector2 axes = new Vector2(Number(words, 1), Number(words, 2));
+                Input.SetAxis("Horizontal", axes.x);
+                Input.SetAxis("Vertical", axes.y);
                 break;
             case "button":
-                Input.SetButton(words[1], words[2] == "on");
+                Input.SetButton(Arg(words, 1), Arg(words, 2) == "on");
                 break;
             case "wait":
-                Engine.Advance(float.Parse(words[1], Inv));
+                Engine.Advance(Number(words, 1));
                 break;
             case "show":
                 Console.Write(Show());
@@ -76,15 +109,30 @@ public static class Commands
                 Console.WriteLine("> unknown command: " + words[0]);
                 break;
         }
-        return !Application.HasQuit;
+        return true;
     }
 
     static GameObject Find(string path)
     {
         GameObject go = Engine.Find(path);
         if (go == null)
-            throw new ArgumentException("No object at " + path);
+            throw new SlipException("no object at " + path);
         return go;
+    }
+
+    static string Arg(string[] words, int index)
+    {
+        if (index >= words.Length)
+            throw new SlipException(words[0] + " needs more arguments");
+        return words[index];
+    }
+
+    static float Number(string[] words, int index)
+    {
+        float number;
+        if (!float.TryParse(Arg(words, index), NumberStyles.Float, Inv, out number))
+            throw new SlipException(words[index] + " is not a number");
+        return number;
     }
 
     /// <summary>A widget takes the player's input only while it is shown and enabled.</summary>
@@ -111,7 +159,7 @@ public static class Commands
             case "left": return FingerGestures.SwipeDirection.Left;
             case "right": return FingerGestures.SwipeDirection.Right;
         }
-        throw new ArgumentException("No swipe direction " + word);
+        throw new SlipException("no swipe direction " + word);
     }
 
     /// <summary>Each active label's text, checkbox state, slider value and popup selection, by path.</summary>

@@ -68,12 +68,11 @@ public static partial class Scene
     {
         UICampaign campaign = Panel<UICampaign>("UICampaign");
         Transform t = campaign.transform;
-        Transform worldGroup = Child(t, "Worlds").transform;
         campaign.WorldToggles = new UICheckbox[4];
         campaign.WorldGrids = new GameObject[4];
         for (int w = 0; w < 4; w++)
         {
-            campaign.WorldToggles[w] = Checkbox(t, "WorldToggles[" + w + "]", worldGroup);
+            campaign.WorldToggles[w] = Checkbox(t, "WorldToggles[" + w + "]", t);
             GameObject grid = Child(t, "WorldGrids[" + w + "]");
             grid.AddComponent<UIGrid>();
             campaign.WorldGrids[w] = grid;
@@ -207,6 +206,8 @@ public static partial class Scene
         options.DebugToggle = Checkbox(t, "DebugToggle");
         options.FpsGraph = Child<FPSGraphC>(t, "FpsGraph");
         options.FpsGraph.enabled = false;
+        // Back to the pause panel, when the options were opened from it.
+        options.BackButton = Button(t, "BackButton", Stage.gameObject, "TogglePause");
     }
 
     static void BuildStageHud()

@@ -31,8 +31,30 @@ public static partial class Scene
         Fill(Cache.EnemyBullets, typeof(DataCache.EnemyBulletType), name =>
             name.EndsWith("Curved") ? EnemyBulletPrefab<EnemyCurveBullet>(name, 30f) : EnemyBulletPrefab<EnemyStraightBullet>(name, 30f));
         Fill(Cache.Bonus, typeof(DataCache.BonusType), name => Spinning(EnemyBulletPrefab<EnemyBonus>(name, 15f)));
-        // ChallengeManager only places and kills its step markers.
-        Fill(Cache.Challenges, typeof(DataCache.ChallengeTypes), name => Prefab(name).AddComponent<SwarmItem>().gameObject);
+        Fill(Cache.Challenges, typeof(DataCache.ChallengeTypes), ChallengePrefab);
+    }
+
+    /// <summary>ChallengeManager only places and kills its step markers; a label naming each stands in for its art.</summary>
+    static GameObject ChallengePrefab(string name)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<ChallengeStep>();
+        Label(go.transform, "Label", name);
+        return go;
+    }
+
+    /// <summary>
+    /// A challenge step. Handed back, it goes back under its pool, so the next challenge's steps
+    /// list under ChallengeManager/Root in the order they are to be answered.
+    /// </summary>
+    public class ChallengeStep : SwarmItem
+    {
+        protected override void OnStateChange()
+        {
+            base.OnStateChange();
+            if (_state == STATE.Inactive)
+                transform.parent = _swarmItemManager.transform;
+        }
     }
 
     static GameObject PlayerBulletPrefab(string name)

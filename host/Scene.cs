@@ -153,6 +153,7 @@ public static partial class Scene
     static DataCamera CameraData;
     static DataDialog Dialog;
     static DataHangar Hangar;
+    static DataStage Stage;
     public static DataCache Cache;
 
     static void BuildManagers()
@@ -166,7 +167,7 @@ public static partial class Scene
         Dialog = Root<DataDialog>("DataDialog");
         Root<DataRewards>("DataRewards");
 
-        DataStage Stage = Root<DataStage>("DataStage");
+        Stage = Root<DataStage>("DataStage");
         Stage.PlayerStartPosition = Child(Stage.transform, "PlayerStartPosition", new Vector3(0, -30, PlayDepth));
         Stage.PlayerRespawnPosition = Child(Stage.transform, "PlayerRespawnPosition", new Vector3(0, -30, PlayDepth));
         Stage.BossSpawnPoint = Child(Stage.transform, "BossSpawnPoint", new Vector3(0, 60, PlayDepth)).transform;
@@ -256,6 +257,8 @@ public static partial class Scene
         grids.Data.TargetLayer = 1 << LayerEnemyBullet;
         grids.Data.CheckForCollisions = true;
         grids.Data.InterpolationSteps = 2;
+        // Long enough that a bullet is reported once, short enough that the pool's next use of it hits.
+        grids.Data.TimeBeteewnSameObjectHit = 0.2f;
         grids.Data.ShowDebugMessages = false;
         grids.Data.CollisionGrids = new Transform[] { Grid(t, "HULL", 3f, 8), Grid(t, "SHIELD", 7f, 12), Grid(t, "SHIELD_BIG", 11f, 16) };
         grids.Data.DisabledGridNames = new List<string> { "SHIELD", "SHIELD_BIG" };

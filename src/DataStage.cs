@@ -180,7 +180,9 @@ public class DataStage : PanelData<DataStage>
           }
           else
           {
-            IsPlaying = false;
+            // The run stays live through the level change, so a death ends it; the placeholder
+            // keeps this branch from firing again until EnterStage sets the new length.
+            StageLength = 10000;
             CurrentStage++;
             Log("Survival new level: " + CurrentLevel);
             EnterStage(false);
@@ -454,6 +456,9 @@ public class DataStage : PanelData<DataStage>
   {
     PanelData<DataCamera>.i.GoTo(DataCamera.Positions.GamePlay, 2.0f);
     yield return new WaitForSeconds(2.0f);
+    // A run that finished during the wait (a death, a flee, the last boss) stays finished.
+    if (!ResetAll && !IsPlaying)
+      yield break;
 
     if (ResetAll)
       StartCoroutine(UIStage.Enable(true));

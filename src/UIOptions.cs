@@ -42,6 +42,7 @@ public class UIOptions : PanelUI<UIOptions>
     public UICheckbox DebugToggle;
 
     public FPSGraphC FpsGraph;
+    public UIButton BackButton;
 
     #endregion
 
@@ -185,6 +186,7 @@ public class UIOptions : PanelUI<UIOptions>
         ZoomBar.enabled = Enabled;
         LandcapeToggle.enabled = Enabled;
         DifficultyList.enabled = Enabled;
+        BackButton.isEnabled = !Enabled;
     }
 
 

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's Localization: reads a language file of `KEY = Value` lines (Folder/<language>.txt)
-// and looks keys up in it; a key it does not have comes back as itself.
+// and looks keys up in it; a key it does not have comes back as itself. Like NGUI, it keeps the language it
+// was last set to (in language.txt beside the save, PreviewLabs.PlayerPrefs.Folder) and starts in it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,9 +24,11 @@ public class Localization
 	Dictionary<string, string> mDictionary = new Dictionary<string, string>();
 	string mLanguage;
 
+	static string SavedLanguage { get { return Path.Combine(PreviewLabs.PlayerPrefs.Folder, "language.txt"); } }
+
 	Localization()
 	{
-		currentLanguage = "English";
+		currentLanguage = File.Exists(SavedLanguage) ? File.ReadAllText(SavedLanguage) : "English";
 	}
 
 	// Setting it loads that language's file; with no such file every key comes back as itself.
@@ -35,6 +38,8 @@ public class Localization
 		set
 		{
 			mLanguage = value;
+			Directory.CreateDirectory(PreviewLabs.PlayerPrefs.Folder);
+			File.WriteAllText(SavedLanguage, value);
 			mDictionary.Clear();
 			string path = Path.Combine(Folder, value + ".txt");
 			if (File.Exists(path)) Load(path);

@@ -36,6 +36,8 @@ public class AITests
     public void ASyncedAttackWaitsForEveryAI()
     {
         TestGame.QuietStage(TestGame.VeteranSave());
+        // The boss's fire could destroy the ship, which ends the stage and clears the boss mid-attack.
+        DataPlayer.i.CollisionManager.Data.CheckForCollisions = false;
         EnemyManager boss = DataCache.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_1B) as EnemyManager;
         TestGame.Run("wait 2");
         // The AIs are driven by hand here.

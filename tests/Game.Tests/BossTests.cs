@@ -44,14 +44,11 @@ public class BossTests
         Assert.True(condition());
     }
 
-    /// <summary>The challenge's steps as the Challenges pool shows them, left to right.</summary>
+    /// <summary>The challenge's steps as the start's show lists them, in the order to answer them.</summary>
     static List<string> ChallengeSteps()
     {
-        List<Transform> steps = new List<Transform>();
-        foreach (Transform step in MANAGERS.Challenge.Root)
-            if (step.gameObject.activeInHierarchy)
-                steps.Add(step);
-        return steps.OrderBy(step => step.position.x).Select(step => step.name.Replace("(Clone)", "")).ToList();
+        return Commands.Show().Split('\n').Where(line => line.StartsWith("ChallengeManager/Root/"))
+            .Select(line => line.Substring(line.IndexOf('"')).Trim('"', '\r')).ToList();
     }
 
     /// <summary>The Challenges pool's items on show: the steps and the marks left by the answers.</summary>

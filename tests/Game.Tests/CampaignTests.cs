@@ -43,6 +43,23 @@ public class CampaignTests
     }
 
     [Fact]
+    public void ChoosingAWorldShowsItsGridAlone()
+    {
+        TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Top/CampaignToggle", "wait 0.5");
+        foreach (int world in new[] { 0, 1, 0 })
+        {
+            TestGame.Run("click UICampaign/WorldToggles[" + world + "]", "wait 0.1");
+            for (int w = 0; w < 4; w++)
+            {
+                Assert.Equal(w == world, TestGame.Find<UICheckbox>("UICampaign/WorldToggles[" + w + "]").isChecked);
+                Assert.Equal(w == world, Engine.Find("UICampaign/WorldGrids[" + w + "]").activeInHierarchy);
+            }
+        }
+    }
+
+    [Fact]
     public void TheShipDestroyedEndsTheStageFailed()
     {
         TestGame.Start();

@@ -94,6 +94,51 @@ public class ExtraModesTests
         Assert.Equal("0", rows[0][1]);
     }
 
+    /// <summary>The rewards show once, with what the bank was paid.</summary>
+    static void AssertPaidOnce(decimal bankBefore, int rows)
+    {
+        WaitForRewards();
+        TestGame.Run("wait 5");
+        Assert.False(DataStage.i.IsPlaying);
+        Assert.Equal(rows, RewardRows().Count);
+        Assert.Equal("Total: " + (DataHangar.i.Money - bankBefore).ToString("N0"), TestGame.Find<UILabel>("UIRewards/Total").text);
+    }
+
+    [Fact]
+    public void ADeathDuringASurvivalLevelChangeEndsTheRun()
+    {
+        StartWithShield(40);
+        DataStage.i.SurvivalChangeTime = 1f;
+        int startLevel = DataHangar.i.GetStageLevelFromHangarStats(false) + 1;
+        PlayExtra(6);
+        for (int i = 0; i < 500 && DataStage.i.CurrentLevel == startLevel; i++)
+        {
+            if (DataStage.i.IsInBoss && DataStage.i.EnemyList.Count > 0)
+                DataCache.i.KillEnemies();
+            TestGame.Run("wait 0.02");
+        }
+
+        // The new level is on its way in.
+        Assert.Equal(startLevel + 1, DataStage.i.CurrentLevel);
+        decimal before = DataHangar.i.Money;
+        DataPlayer.i.Data.Hull = 0f;
+        AssertPaidOnce(before, 4);
+        Assert.Equal(startLevel + 1, DataStage.i.CurrentLevel);
+    }
+
+    [Fact]
+    public void ABossBattleWhoseBossFallsAtOncePaysOnce()
+    {
+        StartWithShield(80, 0);
+        PlayExtra(0);
+        for (int i = 0; i < 200 && DataStage.i.CurrentBoss == null; i++)
+            TestGame.Run("wait 0.02");
+        decimal before = DataHangar.i.Money;
+        DataCache.i.KillEnemies();
+        AssertPaidOnce(before, 3);
+        Assert.Equal(1, DataStage.i.BeatenBosses);
+    }
+
     [Fact]
     public void ABossBattleIsClearWhenItsPendingBossesAreBeaten()
     {

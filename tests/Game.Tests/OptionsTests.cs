@@ -36,6 +36,10 @@ public class OptionsTests
         TestGame.ToMenu();
         TestGame.Run("click UIMenu_Bottom/OptionsToggle", "wait 0.5", "slide UIOptions/MusicBar 0.8", "select UIOptions/DifficultyList Hard");
         Assert.Equal(0.8f, DataMusic.i.FrontAudio.volume, 3);
+        // The way back to the pause panel pauses no menu.
+        TestGame.Run("click UIOptions/BackButton", "wait 0.5");
+        Assert.False(DataStage.i.GameIsPaused);
+        Assert.True(UIOptions.IsShowing);
 
         TestGame.Start(save);
         TestGame.ToMenu();
@@ -58,12 +62,14 @@ public class OptionsTests
 
         TestGame.Start(save);
         TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Top/CampaignToggle", "wait 0.5");
+        Assert.Equal("Fase 1-1", TestGame.Find<UILabel>("UICampaign/WorldGrids[0]/Stage[0]/TitleLabel").text);
         TestGame.Run("click UIMenu_Bottom/ExitToggle", "wait 0.5");
         Assert.Equal("¿Quieres salir del juego?", TestGame.Find<UILabel>("UIDialog/Message").text);
     }
 
     [Fact]
-    public void ZoomLandscapeAndDifficultyAreLockedInAStage()
+    public void OptionsFromThePauseLockZoomLandscapeAndDifficultyAndLeadBack()
     {
         TestGame.Start();
         TestGame.ToMenu();
@@ -76,5 +82,13 @@ public class OptionsTests
         Assert.True(DataOptions.i.Landscape);
         Assert.Equal(1, DataOptions.i.Difficulty);
         Assert.Equal(0.2f, DataOptions.i.MusicVolume, 3);
+
+        TestGame.Run("click UIOptions/BackButton", "wait 0.5");
+        Assert.False(UIOptions.IsShowing);
+        Assert.True(UIPause.IsShowing);
+        Assert.True(DataStage.i.GameIsPaused);
+        TestGame.Run("click UIPause/ResumeButton", "wait 0.5");
+        Assert.False(DataStage.i.GameIsPaused);
+        Assert.False(UIPause.IsShowing);
     }
 }

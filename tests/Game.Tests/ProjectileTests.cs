@@ -26,20 +26,26 @@ public class ProjectileTests
     }
 
     [Fact]
-    public void AnEnemyBulletFoundByTheHullGridLowersTheHull()
+    public void AnEnemyBulletFoundByTheHullGridLowersTheHullEachTimeThePoolSendsIt()
     {
         TestGame.QuietStage(TestGame.Start());
         float hull = DataPlayer.i.Data.Hull;
-        EnemyStraightBullet bullet = DataCache.i.EnemyBullets.ActivateItem((int)DataCache.EnemyBulletType.Gun) as EnemyStraightBullet;
-        bullet.Clean();
-        bullet.Damage = 7f;
-        bullet.myTransform.position = DataPlayer.i.transform.position + Vector3.up * 15f;
-        bullet.myTransform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.back);
-        TestGame.Run("wait 1.5");
+        EnemyStraightBullet first = null;
+        for (int shot = 1; shot <= 2; shot++)
+        {
+            EnemyStraightBullet bullet = DataCache.i.EnemyBullets.ActivateItem((int)DataCache.EnemyBulletType.Gun) as EnemyStraightBullet;
+            Assert.Same(first ?? bullet, bullet);
+            first = bullet;
+            bullet.Clean();
+            bullet.Damage = 7f;
+            bullet.myTransform.position = DataPlayer.i.transform.position + Vector3.up * 15f;
+            bullet.myTransform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.back);
+            TestGame.Run("wait 1.5");
 
-        Assert.Equal(hull - 7f, DataPlayer.i.Data.Hull, 3);
-        Assert.Equal(DataPlayer.i.Data.FilledHull, TestGame.Find<UISlider>("UIStage/HullBar").sliderValue, 3);
-        Assert.DoesNotContain(bullet, DataStage.i.EnemyBullets);
+            Assert.Equal(hull - 7f * shot, DataPlayer.i.Data.Hull, 3);
+            Assert.Equal(DataPlayer.i.Data.FilledHull, TestGame.Find<UISlider>("UIStage/HullBar").sliderValue, 3);
+            Assert.DoesNotContain(bullet, DataStage.i.EnemyBullets);
+        }
     }
 
     [Fact]

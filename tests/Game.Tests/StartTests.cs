@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using PreviewLabs;
 using UnityEngine;
 using Xunit;
@@ -56,5 +59,30 @@ public class StartTests
         Assert.False(Engine.Find("UITitle/DismissButton").activeInHierarchy);
         Assert.Equal(DataStage.i.PlayerStartPosition.transform.position, DataPlayer.i.transform.position);
         Assert.Equal(DataCamera.i.TPositions[(int)DataCamera.Positions.Survival].position, DataCamera.i.mainCamera.transform.position);
+    }
+
+    [Fact]
+    public void ATypingSlipIsToldAndTheStartGoesOn()
+    {
+        TestGame.Start();
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            TestGame.Run("click UIMenu_Top/CampaignTogle", "click", "wait soon", "click UITitle/DismissButton", "wait 1",
+                "click UIMenu_Top/CampaignToggle", "wait 0.5", "click UICampaign/WorldGrids[0]/Stage[5]",
+                "click UIMenu_Bottom/OptionsToggle", "wait 0.5", "select UIOptions/DifficultyList Bogus");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        Assert.Equal(new[] { "> no object at UIMenu_Top/CampaignTogle", "> click needs more arguments", "> soon is not a number",
+            "> UICampaign/WorldGrids[0]/Stage[5] takes no input", "> no item \"Bogus\" in UIOptions/DifficultyList" },
+            output.ToString().Split('\n').Where(line => line.StartsWith("> ")));
+        Assert.True(UIMenu_Top.IsShowing);
+        Assert.Equal(1, DataOptions.i.Difficulty);
     }
 }

@@ -31,7 +31,7 @@ public static class TestGame
     public static void Start(string saveFolder)
     {
         ResetStatics(typeof(DataGame).Assembly);
-        ResetStatics(typeof(FingerGestures).Assembly, typeof(FingerGestures));
+        ResetStatics(typeof(FingerGestures).Assembly, typeof(FingerGestures), typeof(Localization));
         PreviewLabs.PlayerPrefs.Folder = saveFolder;
         PreviewLabs.PlayerPrefs.Reload();
         Scene.Start();
@@ -92,7 +92,7 @@ public static class TestGame
 
     /// <summary>
     /// Statics back to what a new process has: the game's instances, flags and states, and the
-    /// handlers on static events. Every such initializer in the game is the type's default.
+    /// handlers on static events, and singletons. Every such initializer in the game is the type's default.
     /// </summary>
     static void ResetStatics(Assembly assembly, params Type[] only)
     {
@@ -109,7 +109,7 @@ public static class TestGame
                         continue;
                     if (f == typeof(bool) || f.IsEnum)
                         field.SetValue(null, Activator.CreateInstance(f));
-                    else if (f.IsSubclassOf(typeof(Delegate)) || typeof(UnityEngine.Object).IsAssignableFrom(f))
+                    else if (f.IsSubclassOf(typeof(Delegate)) || typeof(UnityEngine.Object).IsAssignableFrom(f) || f == t)
                         field.SetValue(null, null);
                 }
             }
