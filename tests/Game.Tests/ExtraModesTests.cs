@@ -27,6 +27,24 @@ public class ExtraModesTests
         TestGame.Run("click UIMenu_Top/ExtraStagesToggle", "wait 1", "click " + path, "click " + path + "/PlayButton", "wait 3");
     }
 
+    /// <summary>Survival with a shielded ship whose levels change every changeTime seconds; the level it starts at.</summary>
+    static int PlaySurvival(float changeTime)
+    {
+        StartWithShield(40);
+        DataStage.i.SurvivalChangeTime = changeTime;
+        int startLevel = DataHangar.i.GetStageLevelFromHangarStats(false) + 1;
+        PlayExtra(6);
+        return startLevel;
+    }
+
+    /// <summary>Runs the game that long; a random boss that survival brings instead of a level is beaten at once.</summary>
+    static void WaitBeatingBosses(string seconds)
+    {
+        if (DataStage.i.IsInBoss && DataStage.i.EnemyList.Count > 0)
+            DataCache.i.KillEnemies();
+        TestGame.Run("wait " + seconds);
+    }
+
     static void WaitForRewards()
     {
         for (int i = 0; i < 60 && !UIRewards.IsShowing; i++)
@@ -45,21 +63,14 @@ public class ExtraModesTests
     [Fact]
     public void ASurvivalRunLevelsUpAndPaysPerLevel()
     {
-        StartWithShield(40);
-        DataStage.i.SurvivalChangeTime = 2f;
-        int startLevel = DataHangar.i.GetStageLevelFromHangarStats(false) + 1;
-        PlayExtra(6);
+        int startLevel = PlaySurvival(2f);
         Assert.Equal(DataStage.GameType.Survival, DataStage.i.CurrentGameType);
         Assert.Equal(startLevel, DataStage.i.CurrentLevel);
 
         // A random boss may come instead of a level: the spawners stop until it is beaten. The run
         // is fled only once the new level has started and counts down.
         for (int i = 0; i < 80 && !(DataStage.i.CurrentLevel >= startLevel + 2 && DataStage.i.IsPlaying && DataStage.i.StageLength > 0f && DataStage.i.StageLength <= 2f); i++)
-        {
-            if (DataStage.i.IsInBoss && DataStage.i.EnemyList.Count > 0)
-                DataCache.i.KillEnemies();
-            TestGame.Run("wait 0.5");
-        }
+            WaitBeatingBosses("0.5");
         int gained = DataStage.i.CurrentLevel - startLevel;
         Assert.True(gained >= 2);
         Assert.False(DataPlayer.i.Data.IsDead);
@@ -107,16 +118,9 @@ public class ExtraModesTests
     [Fact]
     public void ADeathDuringASurvivalLevelChangeEndsTheRun()
     {
-        StartWithShield(40);
-        DataStage.i.SurvivalChangeTime = 1f;
-        int startLevel = DataHangar.i.GetStageLevelFromHangarStats(false) + 1;
-        PlayExtra(6);
+        int startLevel = PlaySurvival(1f);
         for (int i = 0; i < 500 && DataStage.i.CurrentLevel == startLevel; i++)
-        {
-            if (DataStage.i.IsInBoss && DataStage.i.EnemyList.Count > 0)
-                DataCache.i.KillEnemies();
-            TestGame.Run("wait 0.02");
-        }
+            WaitBeatingBosses("0.02");
 
         // The new level is on its way in.
         Assert.Equal(startLevel + 1, DataStage.i.CurrentLevel);
