@@ -127,9 +127,9 @@ public class ChallengeManager : MonoBehaviour
 
     void ProcessNextStep(FingerGestures.SwipeDirection direction)
     {
-        // Ignores input once every step is cleared; otherwise stepDirections[clearSteps] would
-        // index past the end.
-        if (clearSteps >= stepDirections.Length)
+        // Ignores input once every step is cleared, where stepDirections[clearSteps] would index
+        // past the end, and once a step has failed, while its mark stays on screen.
+        if (failed || clearSteps >= stepDirections.Length)
             return;
 
         // A tap arrives as SwipeDirection.None, so it matches only Tap steps, and any swipe on a
@@ -167,6 +167,8 @@ public class ChallengeManager : MonoBehaviour
         SwarmItem sItem = PanelData<DataCache>.i.Challenges.ActivateItem((int)newType);
         // Copy the position before Kill, while the old item is still valid.
         sItem.transform.position = stepObjects[clearSteps].transform.position;
+        sItem.transform.rotation = Root.rotation;
+        sItem.transform.parent = Root;
 
         stepObjects[clearSteps].Kill();
 
@@ -203,6 +205,8 @@ public class ChallengeManager : MonoBehaviour
 
         SwarmItem sItem = PanelData<DataCache>.i.Challenges.ActivateItem((int)newType);
         sItem.transform.position = stepObjects[clearSteps].transform.position;
+        sItem.transform.rotation = Root.rotation;
+        sItem.transform.parent = Root;
 
         stepObjects[clearSteps].Kill();
 

@@ -407,9 +407,8 @@ public class CinematicManager : PanelData<CinematicManager>
 		SortedDictionary<int, int> enemiesHit = new SortedDictionary<int, int>(new ReverseComparer<int>());
 		float maxDistance = DataPlayer.i.GameBounds.width / 2.0f;
 		
-		// The bound is <=, so psHitCount = 20 gives 21 strikes and 64 path points, counting the
-		// final return point.
-		for(int i = 0; i <= psHitCount; i++) {
+		// psHitCount = 20 gives 20 strikes and 61 path points, counting the final return point.
+		for(int i = 0; i < psHitCount; i++) {
 			
 			 // With an empty enemy list this returns 0, and indexing EnemyList[0] below would
 			 // throw, so the move needs at least one enemy.

@@ -41,6 +41,7 @@ public class DataCamera : PanelData<DataCamera>
 
 	public SU_SpaceSceneCamera spaceCameraScript;
 	float scrollSpeed;
+	IEnumerator fovEase;
 
 	/// <summary>
 	/// Holds at most 1000 star particles per update; GetParticles fills no more than the buffer
@@ -93,13 +94,12 @@ public class DataCamera : PanelData<DataCamera>
 		float endValue = newFov;
 		while (Time.fixedTime < endTime)
 		{
-			// A zero changeTime ends the loop at once, so the FOV is left unchanged apart from the
-			// game area update.
+			// A zero changeTime ends the loop at once, so the FOV goes straight to newFov below.
 			PanelData<DataCamera>.i.mainCamera.fieldOfView = Mathf.Lerp(startValue, endValue, (Time.fixedTime - startTime) / changeTime);
-			// The loop can exit before the fraction reaches 1, so the FOV may stop slightly short
-			// of newFov.
 			yield return new WaitForEndOfFrame();
 		}
+		// Snaps to the exact target because the loop can end before the fraction reaches 1.
+		PanelData<DataCamera>.i.mainCamera.fieldOfView = endValue;
 		DataPlayer.i.CalculateGameArea();
 	}
 
@@ -188,25 +188,27 @@ public class DataCamera : PanelData<DataCamera>
 
 	public void LerpCameraFovToBossMode(float changeTime)
 	{
-		// Stopping by name cancels any FOV ease still running so two coroutines never fight over
-		// the field of view.
-		StopCoroutine("UpdateCameraFov");
+		// Stopping the running ease cancels it, so two coroutines never fight over the field of
+		// view.
+		if (fovEase != null)
+			StopCoroutine(fovEase);
 		
 		// BossFovIndex and the zoom index must be valid indices of both FOV arrays.
 		float bossFov = DataGame.Landscape ? FOVLAndscape[BossFovIndex] : FOVPortrait[BossFovIndex]; 
 		
-		StartCoroutine(UpdateCameraFov(bossFov, changeTime));
+		StartCoroutine(fovEase = UpdateCameraFov(bossFov, changeTime));
 	}
 
 	public void LerpCameraFovToUserMode(float changeTime)
 	{
-		StopCoroutine("UpdateCameraFov");
+		if (fovEase != null)
+			StopCoroutine(fovEase);
 		
 		int index = PanelData<DataOptions>.i.Zoom;
 		
 		float userFov = DataGame.Landscape ? FOVLAndscape[index] : FOVPortrait[index]; 
 		
-		StartCoroutine(UpdateCameraFov(userFov, changeTime));
+		StartCoroutine(fovEase = UpdateCameraFov(userFov, changeTime));
 	}
 
 	public void LerpStarsSpeedScale(float NewSpeedScale, float ChangeTime)

@@ -24,10 +24,11 @@ public class DataDialog : PanelData<DataDialog> {
             yield return new WaitForEndOfFrame();
 
         Log("Player selected an option: " + Response);
-        Callback(Response);
 
-        // The dialog is hidden only after the callback has run.
-        StartCoroutine(UIDialog.Disable(true));
+        // The dialog is hidden before the callback runs, so a callback that asks a follow-up
+        // question shows it on a panel that stays.
+        yield return StartCoroutine(UIDialog.Disable(true));
+        Callback(Response);
     }
 
     public void FirstButtonSelected()

@@ -69,7 +69,8 @@ public class DataMusic : PanelData<DataMusic>
 	{
 		Log("Playing " + track);
 
-		FxAudio.PlayOneShot(FxTracks[(int)track], PanelData<DataOptions>.i.FxVolume);
+		// FxAudio's own volume is already the effects volume.
+		FxAudio.PlayOneShot(FxTracks[(int)track]);
 	}
 
 	public MusicTrackFiles GetMusicForStage(int world, int stage)
@@ -256,7 +257,9 @@ public class DataMusic : PanelData<DataMusic>
 		
 		Log("Music stopped");
 		
-		// Clears the flag so a new cross-fade can start after the music is stopped.
+		// Ends a running cross-fade and clears its flag, so a new cross-fade can start after the
+		// music is stopped.
+		StopAllCoroutines();
 		isCrossing = false;
 	}
 }

@@ -261,10 +261,11 @@ public class DataOptions : PanelData<DataOptions>
             }
         }
 
-        // Recalculate game area
+        // Recalculate game area, with the zoom's field of view for the orientation now in force
         if (PanelData<DataGame>.i.IsLoadingScene == false)
         {
             Log("Recalculating game area");
+            PanelData<DataCamera>.i.mainCamera.fieldOfView = DataGame.Landscape ? PanelData<DataCamera>.i.FOVLAndscape[Zoom] : PanelData<DataCamera>.i.FOVPortrait[Zoom];
             DataPlayer.i.CalculateGameArea();
         }
 

@@ -151,20 +151,20 @@ public class DataRewards : PanelData<DataRewards>
                 // collected; float equality works here because Clamp01 returns exactly 1 for any
                 // ratio at or above it.
                 this.CoinStar = this.StageIsClear && this.CoinRatio == 1f;
-                Log(string.Format("Coin ratio: {0} money: {1}", this.CoinRatio.ToString("0:P0"), this.CoinMoney.ToString("N0")));
+                Log(string.Format("Coin ratio: {0} money: {1}", this.CoinRatio.ToString("P0"), this.CoinMoney.ToString("N0")));
 
                 // Same guard as coins: no spawned enemies gives a kill ratio of 0, and extra kills
                 // beyond the spawn count are capped at 1.
                 this.KillRatio = Mathf.Clamp01((float)PanelData<DataStage>.i.KilledEnemyCount / (float)Mathf.Max(1, PanelData<DataStage>.i.SpawnedEnemyCount));
                 this.KillMoney = this.BaseMoney * (decimal)this.RewardForKills * (decimal)this.KillRatio;
                 this.KillStar = this.StageIsClear && this.KillRatio == 1f;
-                Log(string.Format("Kill ratio: {0} money: {1}", this.KillRatio.ToString("0:P0"), this.KillMoney.ToString("N0")));
+                Log(string.Format("Kill ratio: {0} money: {1}", this.KillRatio.ToString("P0"), this.KillMoney.ToString("N0")));
 
 
                 this.HullRatio = DataPlayer.i.Data.FilledHull;
                 this.HullMoney = this.BaseMoney * (decimal)this.RewardForHull * (decimal)this.HullRatio;
                 this.HullStar = this.StageIsClear && this.HullRatio == 1f;
-                Log(string.Format("Hull ratio: {0} money: {1}", this.HullRatio.ToString("0:P0"), this.HullMoney.ToString("N0")));
+                Log(string.Format("Hull ratio: {0} money: {1}", this.HullRatio.ToString("P0"), this.HullMoney.ToString("N0")));
 
                 this.BossMoney = this.GetBossMoneyForStage(this.Level) * (decimal)PanelData<DataStage>.i.BeatenBosses;
                 Log(string.Format("Boss count: {0} money: {1}", PanelData<DataStage>.i.BeatenBosses, this.BossMoney.ToString("N0")));
@@ -252,9 +252,10 @@ public class DataRewards : PanelData<DataRewards>
 
                 Log("Updating stage status...");
 
-                // Clear is overwritten every run, so failing a stage that was cleared before marks
-                // it uncleared again. The perfect flags are only ever set here, never cleared.
-                this.StageData.Clear = StageIsClear;
+                // Clear, like the perfect flags, is only ever set here, never cleared, so failing a
+                // stage that was cleared before keeps it cleared.
+                if (this.StageIsClear)
+                    this.StageData.Clear = true;
                 if (this.CoinStar)
                     this.StageData.PerfectCoins = true;
                 if (this.KillStar)

@@ -284,7 +284,7 @@ public class DataStage : PanelData<DataStage>
   {
     Log("Preparing stage for boss");
 
-    StartCoroutine(PanelData<DataMusic>.i.CrossfadeTrackC(PanelData<DataMusic>.i.GetMusicForBoss(CurrentWorld, CurrentStage), 0.5f, true, false));
+    PanelData<DataMusic>.i.StartCoroutine(PanelData<DataMusic>.i.CrossfadeTrackC(PanelData<DataMusic>.i.GetMusicForBoss(CurrentWorld, CurrentStage), 0.5f, true, false));
     PanelData<DataCamera>.i.LerpCameraFovToBossMode(1f);
 
     IsInBoss = true;
@@ -296,9 +296,8 @@ public class DataStage : PanelData<DataStage>
 
   public int LevelHasBoss() { return LevelHasBoss(PanelData<DataStage>.i.CurrentLevel); }
   /// <summary>
-  /// The level argument is not read; checks use CurrentLevel. Non-campaign modes always report 1,
-  /// and the fallback is also 1, so campaign Update treats every level as a boss level and relies
-  /// on the switch default to finish.
+  /// The level argument is not read; checks use CurrentLevel. Non-campaign modes always report 1;
+  /// a campaign level without a boss reports 0, so Update clears the stage.
   /// </summary>
   public int LevelHasBoss(int level)
   {
@@ -314,7 +313,7 @@ public class DataStage : PanelData<DataStage>
     if (CurrentLevel == FinalBossBattleLevel)
       return 3;
 
-    return 1;
+    return 0;
   }
 
   void SpawnBoss(DataCache.EnemyType boss)

@@ -74,6 +74,10 @@ public class HelperStatsGraph : MonoBehaviour {
 		
 		_mesh.colors = _colors;
 		
+		// The previous graph's mesh is released before the new one takes its place.
+		if (statMesh != null)
+			Destroy(statMesh);
+		statMesh = _mesh;
 		StatMeshFilter.mesh = _mesh;
 	}
 }

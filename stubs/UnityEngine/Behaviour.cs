@@ -106,6 +106,11 @@ namespace UnityEngine
 			Scheduler.Stop(co => ReferenceEquals(co.owner, this) && co.methodName == methodName);
 		}
 
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Scheduler.Stop(co => ReferenceEquals(co.owner, this) && ReferenceEquals(co.routine, routine));
+		}
+
 		public void StopAllCoroutines()
 		{
 			Scheduler.Stop(co => ReferenceEquals(co.owner, this));

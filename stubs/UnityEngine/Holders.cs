@@ -44,7 +44,7 @@ namespace UnityEngine
 			time = 0f;
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale)
+		public void PlayOneShot(AudioClip clip)
 		{
 		}
 	}

@@ -44,11 +44,14 @@ public class BossTests
         Assert.True(condition());
     }
 
-    /// <summary>The challenge's steps as the start's show lists them, in the order to answer them.</summary>
+    /// <summary>
+    /// The challenge's steps as the start's show lists them, in the order to answer them; the marks
+    /// of the answered ones (Tap_OK, SlideUp_NOOK, ...) list after them.
+    /// </summary>
     static List<string> ChallengeSteps()
     {
         return Commands.Show().Split('\n').Where(line => line.StartsWith("ChallengeManager/Root/"))
-            .Select(line => line.Substring(line.IndexOf('"')).Trim('"', '\r')).ToList();
+            .Select(line => line.Substring(line.IndexOf('"')).Trim('"', '\r')).Where(name => !name.Contains('_')).ToList();
     }
 
     /// <summary>The Challenges pool's items on show: the steps and the marks left by the answers.</summary>
@@ -141,6 +144,10 @@ public class BossTests
         // BOSS_3C's AIs break away on the same hit.
         List<string> steps = ChallengeOf(2, 8, DataCache.EnemyType.BOSS_3C);
         TestGame.Run(steps[0] == "SlideUp" ? "swipe down" : "swipe up");
+        Assert.Contains(steps[0] + "_NOOK", ShownChallengeItems());
+        // The right answers given while the failed mark shows change nothing.
+        foreach (string step in steps)
+            TestGame.Run(Gesture(step));
         Assert.Contains(steps[0] + "_NOOK", ShownChallengeItems());
 
         // The failed mark stays 1.5 s, then the challenge is over.

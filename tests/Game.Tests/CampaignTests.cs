@@ -24,6 +24,7 @@ public class CampaignTests
         PlayUntilRewards();
 
         Assert.True(DataRewards.i.StageIsClear);
+        Assert.True(DataStage.i.StageIsClear);
         Assert.Equal("Stage clear", TestGame.Find<UILabel>("UIRewards/StageStatus").text);
         Assert.True(Engine.Find("UIRewards/DataGrid").transform.childCount >= 4);
         decimal banked = DataHangar.i.Money;

@@ -57,6 +57,16 @@ public class HangarTests
         Assert.False(UIMenu_Bottom.UI.ExitToggle.isChecked);
         Assert.False(Application.HasQuit);
 
+        // An answer whose callback asks a follow-up question leaves that one on show.
+        DataDialog.DialogResponseType followUp = DataDialog.DialogResponseType.None;
+        DataDialog.i.MakeQuestion("Q1", "First", "A", "B", first => DataDialog.i.MakeQuestion("Q2", "Second", "A", "B", second => followUp = second));
+        TestGame.Run("click UIDialog/FirstOption", "wait 0.5");
+        Assert.True(UIDialog.IsShowing);
+        Assert.Equal("Second", TestGame.Find<UILabel>("UIDialog/Message").text);
+        TestGame.Run("click UIDialog/SecondOption", "wait 0.5");
+        Assert.Equal(DataDialog.DialogResponseType.Second, followUp);
+        Assert.False(UIDialog.IsShowing);
+
         TestGame.Run("click UIMenu_Bottom/ExitToggle", "wait 0.5", "click UIDialog/SecondOption", "wait 0.5");
         Assert.True(Application.HasQuit);
     }

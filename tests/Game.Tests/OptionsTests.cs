@@ -6,7 +6,12 @@ public class OptionsTests
     [Fact]
     public void PauseFreezesTheStageAndResumeGoesOn()
     {
-        TestGame.Start();
+        // A player who cleared 1-1 before plays it again.
+        string save = TestGame.Start();
+        StageData cleared = StageData.Load(0, 0);
+        cleared.Clear = true;
+        cleared.Save(true);
+        TestGame.Start(save);
         TestGame.ToMenu();
         TestGame.PlayCampaign(0, 0);
         Assert.True(DataStage.i.IsPlaying);
@@ -27,6 +32,7 @@ public class OptionsTests
         Assert.False(DataStage.i.IsPlaying);
         Assert.True(UIRewards.IsShowing);
         Assert.Equal("Stage failed", TestGame.Find<UILabel>("UIRewards/StageStatus").text);
+        Assert.True(StageData.Load(0, 0).Clear);
     }
 
     [Fact]
@@ -90,5 +96,39 @@ public class OptionsTests
         TestGame.Run("click UIPause/ResumeButton", "wait 0.5");
         Assert.False(DataStage.i.GameIsPaused);
         Assert.False(UIPause.IsShowing);
+    }
+
+    [Fact]
+    public void TheFieldOfViewFollowsTheZoomTheScreenAndTheLastEaseAskedFor()
+    {
+        TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.Run("click UIMenu_Bottom/OptionsToggle", "wait 0.5", "slide UIOptions/ZoomBar 0", "click UIOptions/LandcapeToggle", "wait 1");
+        Assert.False(DataGame.Landscape);
+        Assert.Equal(DataCamera.i.FOVPortrait[0], DataCamera.i.mainCamera.fieldOfView);
+
+        // The boss view is still easing in when the player's view is asked for.
+        DataCamera.i.LerpCameraFovToBossMode(2f);
+        TestGame.Run("wait 0.5");
+        DataCamera.i.LerpCameraFovToUserMode(0.5f);
+        TestGame.Run("wait 3");
+        Assert.Equal(DataCamera.i.FOVPortrait[0], DataCamera.i.mainCamera.fieldOfView);
+    }
+
+    [Fact]
+    public void MusicStoppedMidFadeLetsTheNextFadeEndOnItsTrack()
+    {
+        TestGame.Start();
+        TestGame.ToMenu();
+        TestGame.Run("wait 3");
+        DataMusic music = DataMusic.i;
+        music.CrossfadeTrackC(DataMusic.MusicTrackFiles.Stage1, false, false);
+        TestGame.Run("wait 0.5");
+        music.StopMusic();
+        music.CrossfadeTrackC(DataMusic.MusicTrackFiles.Stage2, false, false);
+        TestGame.Run("wait 3");
+        Assert.Equal(music.MusicTracks[(int)DataMusic.MusicTrackFiles.Stage2], music.FrontAudio.clip);
+        Assert.True(music.FrontAudio.isPlaying);
+        Assert.Equal(0f, music.BackAudio.volume);
     }
 }
