@@ -667,7 +667,11 @@ public class EnemyManager : HelperHitEntity
 
 		this.ResetGraphics();
 		this.UpdateUI();
-		base.StartCoroutine(this.AIManager());
+		// Started by name, so that a second Reset of a live enemy (a henchman's, after its
+		// activation) replaces the AI loop instead of running another beside it.
+		base.StopCoroutine("AIThread");
+		base.StopCoroutine("AIManager");
+		base.StartCoroutine("AIManager");
 	}
 
 
@@ -1017,7 +1021,7 @@ public class EnemyManager : HelperHitEntity
     {
         for (int i = 0; i < AIs.Length; i++)
         {
-            StartCoroutine(this.AIThread(i));
+            StartCoroutine("AIThread", i);
         }
         while (!ImDead && AiActionsLeft() > 0f)
         {
@@ -1092,6 +1096,12 @@ public class EnemyManager : HelperHitEntity
         SwarmItem sItem = PanelData<DataCache>.i.Enemies.ActivateItem((int)enemyType);
         sItem.Position = new Vector3(PanelData<DataStage>.i.BossSpawnPoint.position.x, PanelData<DataStage>.i.BossSpawnPoint.position.y, DataPlayer.i.GameDepthPlane);
         EnemyManager eItem = sItem.gameObject.GetComponent<EnemyManager>();
+        // Activation already ran Reset before the flag was set, counting an elite henchman as an
+        // elite that Die will not give back.
+        if (!eItem.AiIsBoss() && eItem.AiIsElite())
+        {
+            PanelData<DataStage>.i.CurrentElite--;
+        }
         for (int j = 0; j < eItem.AIs.Length; j++)
         {
             eItem.AIs[j].IsHenchman = true;

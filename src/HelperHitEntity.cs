@@ -75,6 +75,7 @@ public struct EntityData
         Level = 0;
         _score = 0;
         _combo = 0;
+        MaxCombo = 0;
         _money = 0;
 
         PanelData<DataGame>.i.Log(myOwner, "Status ready");
@@ -214,7 +215,7 @@ public struct EntityData
     /// Order matters: status first sets the flags, data then fills base values, and bonus
     /// dictionaries must exist before any bonus call.
     /// </summary>
-    public EntityData(HelperHitEntity Owner)
+    public EntityData(HelperHitEntity Owner) : this()
     {
         myOwner = Owner;
 
@@ -262,9 +263,9 @@ public struct EntityData
     {
         IsPlayer = isPlayer;
         Level = PanelData<DataStage>.i.CurrentLevel;
-        // Base values are multiplied in place, so calling Reset again with a scale other than 1
-        // compounds the scaling.
-        if (scale != 1)
+        // Base values are multiplied in place, so calling Reset again compounds the scaling. An
+        // enemy's damage is scaled even at scale 1.
+        if (scale != 1 || damageScale != 1 || !IsPlayer)
         {
             HullBase *= scale;
             ChargeRateBase *= scale;

@@ -440,7 +440,7 @@ public class HelperLaser : MonoBehaviour
 
 	/// <summary>
 	/// Releases every pooled effect and restores the player's grid, shooting and background. The
-	/// arrays are kept, so Clear can run again.
+	/// hit and chain arrays are kept, so Clear can run again.
 	/// </summary>
 	private void Clear()
 	{
@@ -467,6 +467,9 @@ public class HelperLaser : MonoBehaviour
 			{
 				ShootingRays[i].Kill();
 			}
+		// An extra-shield run loads no beams, so its Clear must not kill these again.
+		ShootingOrigins = null;
+		ShootingRays = null;
 		
 		
 		if(ChainHits != null)
@@ -754,8 +757,8 @@ public class HelperLaser : MonoBehaviour
 			
 			if(nearestEnemy != Vector3.zero)
 			{
-				// CapsuleCastAll takes a direction, but the closest enemy's position is passed;
-				// the first result in the array is used as the next link.
+				// GetClosest gives the direction to the closest other enemy; the first result in
+				// the array is used as the next link.
 				RaycastHit[] nextSingleHit = Physics.CapsuleCastAll(hit.point, hit.point, BeamRadius, nearestEnemy, BeamLength, Layer.value);
 				
 				if(nextSingleHit.Length > 0)

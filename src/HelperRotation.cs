@@ -10,7 +10,7 @@ public class HelperRotation : MonoBehaviour
 
 	private void LateUpdate()
 	{
-        // 720 means two full turns per second at normal game speed.
-        myTransform.RotateAround(Vector3.up, RotationSpeed * PanelData<DataStage>.i.GameSpeed * PanelData<DataStage>.i.ElapsedTime);
+        // 720 means two full turns per second at normal game speed; this overload takes degrees.
+        myTransform.RotateAround(myTransform.position, Vector3.up, RotationSpeed * PanelData<DataStage>.i.GameSpeed * PanelData<DataStage>.i.ElapsedTime);
 	}
 }

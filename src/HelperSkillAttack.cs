@@ -859,7 +859,7 @@ public static class HelperSkillAttack {
     // The constant holds 0.1 and is used here as a probability: one call in ten fires the plain
     // gun shot instead of the charged one.
     if (UnityEngine.Random.Range(0f, 1f) < BASE_LASERDISABLING_DURATION) {
-      yield return ai.StartCoroutine(GunShoot(ai, go, dualShoot, bulletType));
+      yield return ai.StartCoroutine(GunShoot(ai, go, dualShoot, DataCache.EnemyBulletType.Gun));
       yield break;
     }
 
@@ -1056,11 +1056,9 @@ public static class HelperSkillAttack {
 
   private static IEnumerator RotFull(AIProxy ai, GameObject go, int zigZagCount, float zigZagDelay, int bulletCount, int suddenBullets, bool isCurved, float chaseDelay, bool dualShoot, DataCache.EnemyBulletType bulletType) {
     int times = dualShoot ? 2 : 1;
-    // This is the angular gap between the bullets of one ring, and it is scaled by difficulty like
-    // a bullet count. For 9 sudden bullets on Normal at level 0 it is 360 / 9 = 40 degrees. On
-    // Insane the gap is 43, so the 9 bullets span 387 degrees and the ring overlaps itself. For 1
-    // sudden bullet the gap is a full 360 plus the difficulty bonus.
-    float suddenAngle = GetBulletCount(Mathf.RoundToInt(BASE_ROTFULL_COMPLETE_ANGLE / suddenBullets));
+    // This is the angular gap between the bullets of one ring, which spread evenly over a full
+    // turn: for 9 sudden bullets it is 360 / 9 = 40 degrees. For 1 sudden bullet it is a full 360.
+    float suddenAngle = BASE_ROTFULL_COMPLETE_ANGLE / suddenBullets;
 
     EnemyStraightBullet sItem = null;
 

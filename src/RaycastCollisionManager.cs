@@ -54,7 +54,7 @@ private void ResetAllGrids(){
 				              v => v);
 
 	if(Data.ShowDebugMessages){
-		PanelData<DataGame>.i.Log( String.Format("Found [{0}] grids:\n{1}", NamedCollisionGrids.Count, GridNames.Select(g => "[" + g + "]")) );
+		PanelData<DataGame>.i.Log( String.Format("Found [{0}] grids:\n{1}", NamedCollisionGrids.Count, String.Join("\n", NamedCollisionGrids.Keys.Select(g => "[" + g + "]").ToArray())) );
 	}
 	
 		// With no grids the per-grid tables stay empty and Update does nothing.
@@ -108,7 +108,8 @@ private void ResetAllGrids(){
 
 /// <summary>
 /// For each grid, stores last frame's points and fills the interpolated list with
-/// InterpolationSteps+1 copies of the point set.
+/// InterpolationSteps+1 point sets: even steps from last frame's points to the current ones, or
+/// copies of the current ones for rotating grids.
 /// </summary>
 private void UpdatePositionGrids(){
 	foreach(string GridName in GridNames){
@@ -138,9 +139,9 @@ private void UpdatePositionGrids(){
 
 			if (!Data.RotateGrids){
 				for (int i = 0; i < LastPositionGridPoints[GridName].Count; i++){
-					// Without rotation every step adds the same single step offset to last frame's
-					// points, so all copies come out alike.
-					CurrentPositionGridPoints[GridName][i] = LastPositionGridPoints[GridName][i] + TempDirection;
+					// Without rotation each step moves last frame's points one step further, so the
+					// last step puts them where the grid is now.
+					CurrentPositionGridPoints[GridName][i] = LastPositionGridPoints[GridName][i] + TempDirection * (step + 1);
 				}
 			}else if(CurrentPositionGridPoints[GridName].Count == CollisionGridPoints[GridName].Length){
 				for (int i = 0; i < CollisionGridPoints[GridName].Length; i++){
@@ -195,6 +196,9 @@ private void UpdatePositionGrids(){
 						Data.HasToResetGrids=false;
 						ResetAllGrids();
 					}
+					
+					// Every grid's points move on once a pass, before any grid is checked.
+					UpdatePositionGrids();
 					
 					foreach(string GridName in GridNames){
 						
@@ -266,13 +270,13 @@ private void UpdatePositionGrids(){
 	
 	/// <summary>
 	/// The first hit starts the cooldown and still counts as not resting; later hits are blocked
-	/// until the time falls to zero or below, which removes the entry.
+	/// until the time falls to zero or below, when the next hit counts and starts it again.
 	/// </summary>
 	private bool ObjectIsResting(int HitObjectId){
 		if(Data.TimeBeteewnSameObjectHit > 0){
 			if(HitObjectRestList.ContainsKey(HitObjectId)){
 				if(HitObjectRestList[HitObjectId] <= 0){
-					HitObjectRestList.Remove(HitObjectId);
+					HitObjectRestList[HitObjectId] = Data.TimeBeteewnSameObjectHit;
 				}else{
 					return true;
 				}
@@ -284,9 +288,6 @@ private void UpdatePositionGrids(){
 	}
 
 	private bool CheckForGridCollisions(string GridName){
-		// This updates the positions of every grid, not just the grid named here.
-		UpdatePositionGrids();
-		
 		bool HitOccurred = false;
 		RaycastHit[] hits;
 		
@@ -295,12 +296,13 @@ private void UpdatePositionGrids(){
 		if(HitObjectIdList[GridName] == null){
 			HitObjectIdList[GridName]= new List<int>();
 		}
+		// Cleared once a check, so an object crossed by several rays is reported once.
+		HitObjectIdList[GridName].Clear();
 	
 		// First casts from each of last frame's points to every interpolated point.
 		if(LastPositionGridPoints.ContainsKey(GridName)){
 			PointsToCheck = LastPositionGridPoints[GridName];
 			for (int i = 0; i < PointsToCheck.Count; i++){
-				HitObjectIdList[GridName].Clear();
 				hits =  CheckOnePointAgainstMany(InterpolatedCollisionGridPoints[GridName], PointsToCheck[i]);
 				if(hits != null && hits.Length > 0){
 					HitOccurred=true;
@@ -311,7 +313,6 @@ private void UpdatePositionGrids(){
 		
 		PointsToCheck = InterpolatedCollisionGridPoints[GridName];
 		for (int i = 0; i < PointsToCheck.Count; i++){
-			HitObjectIdList[GridName].Clear();
 			// Then casts from each interpolated point only to the points after it, so each pair is
 			// cast once.
 			hits =  CheckOnePointAgainstMany(i + 1, InterpolatedCollisionGridPoints[GridName], PointsToCheck[i]);
@@ -328,17 +329,16 @@ private void UpdatePositionGrids(){
 	}
 	
 	/// <summary>
-	/// Only the hits from the last ray in the range are returned; null when StartIndex is at or
-	/// past the end.
+	/// The hits of every ray in the range; null when StartIndex is at or past the end.
 	/// </summary>
 	private RaycastHit[] CheckOnePointAgainstMany(int StartIndex, List<Vector3> GridPoints, Vector3 currentPoint ){
 		RaycastHit[] hits = null;
 		for (int i = StartIndex; i < GridPoints.Count; i++){
 				// A zero-length ray gives a zero direction and distance.
-				hits = Physics.RaycastAll(  currentPoint
+				hits = (hits ?? new RaycastHit[0]).Concat(Physics.RaycastAll(  currentPoint
 				                          , (GridPoints[i]-currentPoint).normalized
 				                          , (GridPoints[i]-currentPoint).magnitude
-				                          , Data.TargetLayer.value);
+				                          , Data.TargetLayer.value)).ToArray();
 				
 				if(Data.ShowRayLines){
 					Debug.DrawRay( currentPoint,  GridPoints[i]-currentPoint, Color.red, Data.DebugRayLineLife );

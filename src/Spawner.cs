@@ -45,7 +45,8 @@ public class Spawner : MonoBehaviour
 
 		Data.IsActive = true;
 
-		StartCoroutine(SpawnLoop());
+		// Started by name, so that StopSpawning can stop it.
+		StartCoroutine("SpawnLoop");
 	}
 
 	public void StopSpawning()

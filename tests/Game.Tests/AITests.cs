@@ -69,4 +69,30 @@ public class AITests
         Assert.False(boss.AIs[0].SyncOn || boss.AIs[1].SyncOn);
         Assert.Equal(HelperSkillAttack.AttackType.None, boss.AIs[0].SyncAttack);
     }
+
+    [Fact]
+    public void AHenchmanTakesNoEliteSlot()
+    {
+        TestGame.QuietStage(TestGame.VeteranSave());
+        DataPlayer.i.CollisionManager.Data.CheckForCollisions = false;
+        DataStage.i.Difficulty = DataStage.DifficultyMode.Hard;
+        EnemyManager boss = DataCache.i.Enemies.ActivateItem((int)DataCache.EnemyType.BOSS_1A) as EnemyManager;
+        int elites = DataStage.i.CurrentElite;
+        boss.CreateHenchMan(DataCache.EnemyType.Tier1C);
+        TestGame.Run("wait 10.5");
+
+        EnemyManager henchman = DataStage.i.EnemyList.Select(t => t.GetComponent<EnemyManager>()).Single(e => e.EnemyType == DataCache.EnemyType.Tier1C);
+        Assert.True(henchman.AIs[0].IsHenchman && henchman.AIs[0].IsElite);
+        Assert.Equal(elites, DataStage.i.CurrentElite);
+    }
+
+    [Fact]
+    public void AnEnemysDamageIsScaledAtAStatScaleOfOne()
+    {
+        TestGame.Start();
+        EntityData data = DataHangar.i.GetStageData(1, 1, 1, DataPlayer.i);
+        float damage = data.DamageBase;
+        data.Reset(false, 1f, 2f);
+        Assert.Equal(damage * 2f * EntityData.EnemyDamageMultiplier, data.Damage, 3);
+    }
 }
