@@ -120,6 +120,7 @@ public class BossTests
     public void TheChallengeAnsweredRightIsDefendedOrAttacked()
     {
         List<string> steps = ChallengeOf(0, 8, DataCache.EnemyType.BOSS_1C);
+        EnemyManager boss = DataStage.i.CurrentBoss;
         // A defensive challenge has 6 steps, an offensive one 8.
         Assert.Contains(steps.Count, new[] { MANAGERS.Cinematics.ChallengeDefensiveActionCount, MANAGERS.Cinematics.ChallengeOfensiveActionCount });
         bool offensive = steps.Count == MANAGERS.Cinematics.ChallengeOfensiveActionCount;
@@ -132,9 +133,11 @@ public class BossTests
         WaitFor(() => ChallengeManager.result != ChallengeManager.ChallengeResult.Failed, 4f);
         Assert.Equal(offensive ? ChallengeManager.ChallengeResult.Attacked : ChallengeManager.ChallengeResult.Defended, ChallengeManager.result);
 
-        // The special plays out and gives the player back the controls.
+        // The special plays out and gives the player back the controls. Disrupted, the boss starts
+        // no attack of its own after it, so a laser firing then is the special's.
+        boss.BeenDisrupted(1000f);
         WaitFor(() => DataPlayer.i.ControlIsActive, 20f);
-        Assert.False(DataStage.i.CurrentBoss.Laser.IsFiring);
+        Assert.False(boss.Laser.IsFiring);
         Assert.False(DataPlayer.i.LaserOverLoad.IsFiring);
     }
 

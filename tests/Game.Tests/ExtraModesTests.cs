@@ -152,12 +152,14 @@ public class ExtraModesTests
         Assert.Equal(new[] { DataCache.EnemyType.BOSS_1S, DataCache.EnemyType.BOSS_2S, DataCache.EnemyType.BOSS_3S, DataCache.EnemyType.BOSS_5 }, DataStage.i.PendingBosses);
 
         // Each boss is beaten once it has been on stage for a while; the next one then comes. The
-        // hull is kept full: the run is about the bosses' order, not about dodging BOSS_5's laser.
+        // ship is kept full and from dying: the run is about the bosses' order, not about dodging
+        // their fire.
         List<DataCache.EnemyType> met = new List<DataCache.EnemyType>();
         float shownFor = 0f;
         for (int i = 0; i < 80 && DataStage.i.IsPlaying; i++)
         {
             DataPlayer.i.Data.Hull = DataPlayer.i.Data.HullBase;
+            DataPlayer.i.Data.CanDie = false;
             EnemyManager boss = DataStage.i.EnemyList.Select(t => t.GetComponent<EnemyManager>())
                 .FirstOrDefault(e => DataStage.i.PendingBosses.Contains(e.EnemyType));
             shownFor = boss == null ? 0f : shownFor + 0.5f;
