@@ -329,22 +329,22 @@ private void UpdatePositionGrids(){
 	}
 	
 	/// <summary>
-	/// The hits of every ray in the range; null when StartIndex is at or past the end.
+	/// The hits of every ray in the range; empty when StartIndex is at or past the end.
 	/// </summary>
 	private RaycastHit[] CheckOnePointAgainstMany(int StartIndex, List<Vector3> GridPoints, Vector3 currentPoint ){
-		RaycastHit[] hits = null;
+		List<RaycastHit> hits = new List<RaycastHit>();
 		for (int i = StartIndex; i < GridPoints.Count; i++){
 				// A zero-length ray gives a zero direction and distance.
-				hits = (hits ?? new RaycastHit[0]).Concat(Physics.RaycastAll(  currentPoint
+				hits.AddRange(Physics.RaycastAll(  currentPoint
 				                          , (GridPoints[i]-currentPoint).normalized
 				                          , (GridPoints[i]-currentPoint).magnitude
-				                          , Data.TargetLayer.value)).ToArray();
+				                          , Data.TargetLayer.value));
 				
 				if(Data.ShowRayLines){
 					Debug.DrawRay( currentPoint,  GridPoints[i]-currentPoint, Color.red, Data.DebugRayLineLife );
 				}
 		}
-		return hits;
+		return hits.ToArray();
 	}
 	
 	private void ReportHit(string GridName, RaycastHit[] hits){
