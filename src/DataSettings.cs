@@ -229,8 +229,8 @@ public class DataSettings : PanelData<DataSettings> {
 		return PlayerPrefs.GetFloat(DataSettings.KEY_FX, DefaultFxVolume);
 	}
 	
-	public void SetFxVolume(float newSensibility) {
-		PlayerPrefs.SetFloat(DataSettings.KEY_FX, newSensibility);
+	public void SetFxVolume(float newVolume) {
+		PlayerPrefs.SetFloat(DataSettings.KEY_FX, newVolume);
 		PlayerPrefs.Flush();
 	}
 	
