@@ -346,10 +346,10 @@ public static class Stats {
         float ocPerLevel = Level * 0.01f;
         float ocChargeOnTier = Mathf.FloorToInt(Level / 5f) * 0.03f;
         float ocChargeExtra = Mathf.FloorToInt(Level / 10f) * 0.05f;
-        float ocMinutes = baseOC + ocPerLevel + ocChargeOnTier + ocChargeExtra;
+        float ocCharge = baseOC + ocPerLevel + ocChargeOnTier + ocChargeExtra;
         // The charge is capped at 3.0, so levels beyond the cap add nothing.
-        ocMinutes = Mathf.Min(ocMinutes, MAX_OVERLOAD_CHARGE);
-        return ocMinutes;
+        ocCharge = Mathf.Min(ocCharge, MAX_OVERLOAD_CHARGE);
+        return ocCharge;
     }
 
     public static float GetOverloadDurationForLevel(int Level)
