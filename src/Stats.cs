@@ -355,7 +355,7 @@ public static class Stats {
     public static float GetOverloadDurationForLevel(int Level)
     {
         float baseOD = 5f;
-        float odPerLevel = Level * BASE_TIER_INCREMENT_RATIO;
+        float odPerLevel = Level * 0.025f;
         float odSecondsOnTier = Mathf.FloorToInt(Level / 5f) *  0.04f;
         float odExtra = Mathf.FloorToInt(Level / 10f) *  0.05f;
         float odSeconds = baseOD + odPerLevel + odSecondsOnTier + odExtra;
