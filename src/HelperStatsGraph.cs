@@ -35,21 +35,21 @@ public class HelperStatsGraph : MonoBehaviour {
 		AmmoLevel++;
 		WeaponLevel++;
 		
-		float MaxLevel = (float)EngineLevel;
+		float MaxLevel = EngineLevel;
 		
 		if(AmmoLevel > MaxLevel){
-			MaxLevel = (float)AmmoLevel;
+			MaxLevel = AmmoLevel;
 		}
 		
 		if(WeaponLevel > MaxLevel){
-			MaxLevel = (float)WeaponLevel;
+			MaxLevel = WeaponLevel;
 		}
 
 		// Each corner is scaled against the highest level, so the top stat always reaches Size;
 		// levels 2, 0, 1 become 3, 1, 2 and give corners of 7, 2.33 and 4.67.
-		float EngineSize = Size * ((float)EngineLevel/(float)MaxLevel);
-		float AmmoSize = Size * ((float)AmmoLevel/(float)MaxLevel);
-		float WeaponSize = Size * ((float)WeaponLevel/(float)MaxLevel);
+		float EngineSize = Size * (EngineLevel/MaxLevel);
+		float AmmoSize = Size * (AmmoLevel/MaxLevel);
+		float WeaponSize = Size * (WeaponLevel/MaxLevel);
 		
 		Mesh _mesh = new Mesh();
 		
