@@ -382,7 +382,7 @@ public class DataHangar : PanelData<DataHangar>
             // than any level above it, and sends one analytics event for that threshold.
             if (SKILL_UNLOCK_LEVELS[i] == StatSum)
             {
-                EasyAnalytics.Instance.sendEventWith("money operation", "unlock", "skill_" + StatSum, (long) 0);
+                EasyAnalytics.Instance.sendEventWith("money operation", "unlock", "skill_" + StatSum, 0L);
                 return true;
             }
         }
