@@ -274,8 +274,8 @@ public class CinematicManager : PanelData<CinematicManager>
 		player.Data.CanDie = false;
 		for(int i = 0; i < PanelData<DataStage>.i.EnemyList.Count; i++) {
 			
-			EnemyManager boss = PanelData<DataStage>.i.EnemyList[i].gameObject.GetComponent<EnemyManager>();
-			boss.Data.CanDie = false;
+			EnemyManager enemy = PanelData<DataStage>.i.EnemyList[i].gameObject.GetComponent<EnemyManager>();
+			enemy.Data.CanDie = false;
 		}
 		
 		PanelData<DataCache>.i.ClearEnemyBullets(false);
@@ -308,8 +308,8 @@ public class CinematicManager : PanelData<CinematicManager>
 		// the remaining indices stay valid.
 		for(int i = PanelData<DataStage>.i.EnemyList.Count - 1; i >= 0; i--) {
 			
-			EnemyManager boss = PanelData<DataStage>.i.EnemyList[i].gameObject.GetComponent<EnemyManager>();
-			boss.Data.CanDie = true;
+			EnemyManager enemy = PanelData<DataStage>.i.EnemyList[i].gameObject.GetComponent<EnemyManager>();
+			enemy.Data.CanDie = true;
 		}
 		
 		PanelData<DataCache>.i.ChangeProyectileStatus(true);
