@@ -808,7 +808,7 @@ public class CinematicManager : PanelData<CinematicManager>
 		
 		// Result value 0 is treated here as the failed case. Both branches wait the same hit time
 		// before going on.
-		if((int)playerResponse == 0) {
+		if(playerResponse == ChallengeManager.ChallengeResult.Failed) {
 			
 			yield return new WaitForSeconds(boss3_HitDuration);
 		}
@@ -872,7 +872,7 @@ public class CinematicManager : PanelData<CinematicManager>
 				
 				yield return new WaitForSeconds(boss3LowHitDuration);
 				
-				if((int)playerResponse == 0) {
+				if(playerResponse == ChallengeManager.ChallengeResult.Failed) {
 					
 					iTweenExtensions.MoveTo(BOSS3_Special_HitPoint.gameObject, failPosition, boss3LowHitDuration / 2.0f, 0, EaseType.linear);
 					yield return new WaitForSeconds(boss3_HitDuration);
@@ -969,7 +969,7 @@ public class CinematicManager : PanelData<CinematicManager>
 		// plays.
 		PanelData<DataCamera>.i.mainCamera.nearClipPlane = 0.3f;
 		
-		EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem(2) as EffectOneShoot;
+		EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Enemy_Boss) as EffectOneShoot;
 		effect.Scale = new Vector3(20.0f, 20.0f, 20.0f);
 		effect.Reset(AnimBoss.transform.position);
 		
