@@ -578,7 +578,6 @@ public class DataPlayer : HelperHitEntity {
 	
 	public float AutoShootTimeLeft;
 	
-	private static Dictionary<string,int> fy;
 	private void SetCurveBullet(SwarmItem L5, float speed, float maxAngle, float angleDirection, float currentAngle) {
 		PlayerCurveBullet b = L5 as PlayerCurveBullet;
 		b.Speed = speed;
