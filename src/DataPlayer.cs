@@ -578,8 +578,8 @@ public class DataPlayer : HelperHitEntity {
 	
 	public float AutoShootTimeLeft;
 	
-	private void SetCurveBullet(SwarmItem L5, float speed, float maxAngle, float angleDirection, float currentAngle) {
-		PlayerCurveBullet b = L5 as PlayerCurveBullet;
+	private void SetCurveBullet(SwarmItem item, float speed, float maxAngle, float angleDirection, float currentAngle) {
+		PlayerCurveBullet b = item as PlayerCurveBullet;
 		b.Speed = speed;
 		b.MaxAngle = maxAngle;
 		b.AngleDirection = angleDirection;
