@@ -605,7 +605,7 @@ public class DataPlayer : HelperHitEntity {
 		if ((LaserOverLoad.IsFiring && LaserOverLoad.ShieldLvl1 != 0) || LaserOverLoad.IsExtra) return;
 		// Each hit is capped at a share of base hull set by difficulty in UpdateMaxDamage.
 		if (Damage>maxDamagePerHit) Damage = maxDamagePerHit;
-		((Component)PanelData<DataCamera>.i.mainCamera).gameObject.ShakePosition(HitShakeAmmount, HitShakeDuration, 0f);
+		PanelData<DataCamera>.i.mainCamera.gameObject.ShakePosition(HitShakeAmmount, HitShakeDuration, 0f);
 		// A hit that would reach zero hull leaves 1 hull instead and starts an extra overload,
 		// when the second shield enhancement is Defensive and the safe shield has not been used.
 		if (Data.Hull <= Damage && LaserOverLoad.ShieldLvl2 == HelperLaser.EnhancementType.Defensive && Data.HasUsedSafeShield == false) {
