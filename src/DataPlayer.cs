@@ -244,26 +244,26 @@ public class DataPlayer : HelperHitEntity {
 		}
 		ShootingEffects = null;
 		EffectLoop eff = null;
-		// Levels 1-2 use one gun effect, levels 3-4 add helper effects, and levels 5-7 use effect
-		// 5 on all three points. Any other level leaves ShootingEffects null.
+		// Levels 1-2 use one gun effect, levels 3-4 add helper effects, and levels 5-7 use the normal
+		// shooting effect on all three points. Any other level leaves ShootingEffects null.
 		switch(weaponModel) {
 		case 1:
 		case 2:
 			ShootingEffects = new EffectLoop[1];
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
 			eff.Relocate(GunPosition);
 			ShootingEffects[0] = eff;
 			break;
 		case 3:
 		case 4:
 			ShootingEffects = new EffectLoop[3];
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
 			eff.Relocate(GunPosition);
 			ShootingEffects[0] = eff;
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
 			eff.Relocate(myLeftHelper);
 			ShootingEffects[1] = eff;
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
 			eff.Relocate(myRightHelper);
 			ShootingEffects[2] = eff;
 			break;
@@ -271,13 +271,13 @@ public class DataPlayer : HelperHitEntity {
 		case 6:
 		case 7:
 			ShootingEffects = new EffectLoop[3];
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
 			eff.Relocate(GunPosition);
 			ShootingEffects[0] = eff;
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
 			eff.Relocate(myLeftHelper);
 			ShootingEffects[1] = eff;
-			eff = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+			eff = PanelData<DataCache>.i.Effects.ActivateItem((int) DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
 			eff.Relocate(myRightHelper);
 			ShootingEffects[2] = eff;
 			break;
@@ -320,7 +320,7 @@ public class DataPlayer : HelperHitEntity {
 	private float GetActualCooldown(float LocalModifier) {
 		// Cooldown is the level modifier times the player's CooldownRatio times 0.7. For example,
 		// level 3 (0.25) with ratio 1 gives 0.25 * 1 * 0.7 = 0.175s.
-		return LocalModifier * Data.CooldownRatio * 0.7f;
+		return LocalModifier * Data.CooldownRatio * BASE_SHOOT_TIME;
 	}
 	
 	
