@@ -179,7 +179,7 @@ public class DataPlayer : HelperHitEntity {
 			// -1, so they are worked out again from the new GameBounds. A real bound of exactly -1
 			// would be recomputed on every read.
 			if (rightBound == -1) {
-				rightBound = GameBounds.xMax + 15f;
+				rightBound = GameBounds.xMax + DataStage.BASE_GAMEBOUND_RIGHT_TOLERANCE;
 			}
 			return rightBound;
 		}
@@ -188,7 +188,7 @@ public class DataPlayer : HelperHitEntity {
 	public float LeftBound {
 		get {
 			if (leftBound == -1) {
-				leftBound = GameBounds.xMin - 15f;
+				leftBound = GameBounds.xMin - DataStage.BASE_GAMEBOUND_LEFT_TOLERANCE;
 			}
 			return leftBound;
 		}
@@ -197,7 +197,7 @@ public class DataPlayer : HelperHitEntity {
 	public float TopBound {
 		get {
 			if (topBound == -1) {
-				topBound = GameBounds.yMax + 15f;
+				topBound = GameBounds.yMax + DataStage.BASE_GAMEBOUND_TOP_TOLERANCE;
 			}
 			return topBound;
 		}
@@ -206,9 +206,9 @@ public class DataPlayer : HelperHitEntity {
 	public float BottomBound {
 		get {
 			if (bottomBound == -1) {
-				// Unlike the other three bounds, which use a fixed 15-unit margin, the bottom
-				// bound uses the 35 screen-pixel margin constant as a world-space offset.
-				bottomBound = GameBounds.yMin - SCREEN_VERTICAL_MARGIN;
+				// Unlike the other three bounds, which use a 15-unit margin, the bottom bound
+				// keeps 35 units, to make room for the bottom bar.
+				bottomBound = GameBounds.yMin - DataStage.BASE_GAMEBOUND_BOTTOM_TOLERANCE;
 			}
 			return bottomBound;
 		}
