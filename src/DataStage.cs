@@ -162,7 +162,7 @@ public class DataStage : PanelData<DataStage>
           // One draw picks both whether a boss appears and which one, in cumulative bands; for
           // values of 0.125 or more no boss spawns and survival moves on a level.
           float rnd = Random.Range(0.0f, 1.0f);
-          if (rnd < BASE_BACKGROUND_PLAY_SPEED)
+          if (rnd < 0.025f)
             SpawnBoss(DataCache.EnemyType.BOSS_1S);
           else if (rnd < 0.05f)
             SpawnBoss(DataCache.EnemyType.BOSS_2S);
