@@ -678,7 +678,7 @@ public class DataStage : PanelData<DataStage>
   }
 
   #region Backgrounds
-  public void SwitchToNormalBackground() { SwitchToNormalBackground(BASE_STAR_MENU_LENGTH); }
+  public void SwitchToNormalBackground() { SwitchToNormalBackground(1.5f); }
   public void SwitchToNormalBackground(float SwitchTime)
   {
     Log("Background is in normal mode");
@@ -687,20 +687,20 @@ public class DataStage : PanelData<DataStage>
     DataCamera.i.LerpScrollSpeed(BASE_BACKGROUND_PLAY_SPEED, SwitchTime);
   }
 
-  public void SwitchToSpecialBackground() { SwitchToSpecialBackground(BASE_STAR_MENU_LENGTH); }
+  public void SwitchToSpecialBackground() { SwitchToSpecialBackground(1.5f); }
   public void SwitchToSpecialBackground(float SwitchTime)
   {
     Log("Background is in special mode");
-    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * BASE_STAR_MENU_LENGTH);
+    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * 1.5f);
     DataCamera.i.LerpStarsSpeed(BASE_STAR_OVERLOAD_SPEED, SwitchTime);
     DataCamera.i.LerpScrollSpeed(BASE_BACKGROUND_OVERLOAD_SPEED, SwitchTime);
   }
 
-  public void SwitchToCinematicBackground() { SwitchToCinematicBackground(BASE_STAR_MENU_LENGTH); }
+  public void SwitchToCinematicBackground() { SwitchToCinematicBackground(1.5f); }
   public void SwitchToCinematicBackground(float SwitchTime)
   {
     Log("Background is in cinematic mode");
-    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * BASE_STAR_MENU_LENGTH);
+    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * 1.5f);
     DataCamera.i.LerpStarsSpeed(BASE_STAR_OVERLOAD_SPEED, SwitchTime);
     DataCamera.i.LerpScrollSpeed(0f, 0f);
   }
