@@ -682,7 +682,7 @@ public class DataStage : PanelData<DataStage>
   public void SwitchToNormalBackground(float SwitchTime)
   {
     Log("Background is in normal mode");
-    DataCamera.i.LerpStarsSpeedScale(0f, SwitchTime);
+    DataCamera.i.LerpStarsSpeedScale(BASE_STAR_PLAY_LENGTH, SwitchTime);
     DataCamera.i.LerpStarsSpeed(BASE_STAR_SPEED, SwitchTime);
     DataCamera.i.LerpScrollSpeed(BASE_BACKGROUND_PLAY_SPEED, SwitchTime);
   }
@@ -691,7 +691,7 @@ public class DataStage : PanelData<DataStage>
   public void SwitchToSpecialBackground(float SwitchTime)
   {
     Log("Background is in special mode");
-    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * 1.5f);
+    DataCamera.i.LerpStarsSpeedScale(BASE_STAR_OVERLOAD_LENGTH, SwitchTime * 1.5f);
     DataCamera.i.LerpStarsSpeed(BASE_STAR_OVERLOAD_SPEED, SwitchTime);
     DataCamera.i.LerpScrollSpeed(BASE_BACKGROUND_OVERLOAD_SPEED, SwitchTime);
   }
@@ -700,7 +700,7 @@ public class DataStage : PanelData<DataStage>
   public void SwitchToCinematicBackground(float SwitchTime)
   {
     Log("Background is in cinematic mode");
-    DataCamera.i.LerpStarsSpeedScale(0.5f, SwitchTime * 1.5f);
+    DataCamera.i.LerpStarsSpeedScale(BASE_STAR_OVERLOAD_LENGTH, SwitchTime * 1.5f);
     DataCamera.i.LerpStarsSpeed(BASE_STAR_OVERLOAD_SPEED, SwitchTime);
     DataCamera.i.LerpScrollSpeed(0f, 0f);
   }
