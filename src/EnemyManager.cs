@@ -286,12 +286,12 @@ public class EnemyManager : HelperHitEntity
 
     private float AiActionsLeft()
     {
-        float num = 0f;
+        float total = 0f;
         for (int i = 0; i < this.AIs.Length; i++)
         {
-            num += this.AIs[i].ActionsLeft;
+            total += this.AIs[i].ActionsLeft;
         }
-        return num;
+        return total;
     }
 
     /// <summary>
@@ -313,16 +313,16 @@ public class EnemyManager : HelperHitEntity
 
         if (myMesh != null)
         { 
-            Vector3 vector = Vector3.zero;
+            Vector3 lookDirection = Vector3.zero;
             if (AiIsTargetting())
             {
-                vector = DataPlayer.i.myT.position - myMesh.position;
-                RotateMesh(vector);
+                lookDirection = DataPlayer.i.myT.position - myMesh.position;
+                RotateMesh(lookDirection);
             }
             else if (!AiIsChasing() && !AiIsFiringLaser())
             {
-                vector = Vector3.down;
-                RotateMesh(vector);
+                lookDirection = Vector3.down;
+                RotateMesh(lookDirection);
             }
         }
     }
@@ -337,9 +337,9 @@ public class EnemyManager : HelperHitEntity
     public static void MeshLook(Vector3 lookPosition, Transform mesh, float angleOffset)
     {
         Vector3 direction = lookPosition - mesh.position;
-        float num = Vector3.Angle(-mesh.up, direction) + angleOffset;
-        num *= Mathf.Sign(Vector3.Cross(-mesh.up, direction).z);
-        mesh.transform.Rotate(new Vector3(0f, 0f, num));
+        float angle = Vector3.Angle(-mesh.up, direction) + angleOffset;
+        angle *= Mathf.Sign(Vector3.Cross(-mesh.up, direction).z);
+        mesh.transform.Rotate(new Vector3(0f, 0f, angle));
     }
 
     public void MeshLook(Vector3 lookPosition)
@@ -359,16 +359,16 @@ public class EnemyManager : HelperHitEntity
     {
         if (myMesh != null)
         {
-            float num = ((AiIsChasing() || (Laser != null && Laser.IsFiring)) ? 20f : 90f) * PanelData<DataStage>.i.ElapsedTime;
-            float num2 = Vector3.Angle(-myMesh.up, lookDirection);
-            if (num > num2)
+            float step = ((AiIsChasing() || (Laser != null && Laser.IsFiring)) ? 20f : 90f) * PanelData<DataStage>.i.ElapsedTime;
+            float angle = Vector3.Angle(-myMesh.up, lookDirection);
+            if (step > angle)
             {
-                num = num2;
+                step = angle;
             }
-            num *= Mathf.Sign(Vector3.Cross(-myMesh.up, lookDirection).z);
-            if (num2 != 0)
+            step *= Mathf.Sign(Vector3.Cross(-myMesh.up, lookDirection).z);
+            if (angle != 0)
             {
-                myMesh.transform.Rotate(new Vector3(0f, 0f, num));
+                myMesh.transform.Rotate(new Vector3(0f, 0f, step));
             }
         }
 
@@ -897,24 +897,24 @@ public class EnemyManager : HelperHitEntity
         // Elites get 1.5 times the chance, for example 0.085 * 1.5 = 0.1275.
         if (UnityEngine.Random.Range(0f, 1f) < (AiIsElite() ? attainmentChance * 1.5f : attainmentChance))
         {
-            float num = UnityEngine.Random.Range(0f, 1f);
-            if (num < BASE_BONUS_AMMO)
+            float roll = UnityEngine.Random.Range(0f, 1f);
+            if (roll < BASE_BONUS_AMMO)
             {
                 sItem = PanelData<DataCache>.i.Bonus.ActivateItem(3);
             }
-            else if (num < BASE_BONUS_ENGINE)
+            else if (roll < BASE_BONUS_ENGINE)
             {
                 sItem = PanelData<DataCache>.i.Bonus.ActivateItem(4);
             }
-            else if (num < BASE_BONUS_OL)
+            else if (roll < BASE_BONUS_OL)
             {
                 sItem = PanelData<DataCache>.i.Bonus.ActivateItem(5);
             }
-            else if (num < BASE_BONUS_SHOOTING)
+            else if (roll < BASE_BONUS_SHOOTING)
             {
                 sItem = PanelData<DataCache>.i.Bonus.ActivateItem(6);
             }
-            else if (num < BASE_BONUS_WEAPON)
+            else if (roll < BASE_BONUS_WEAPON)
             {
                 // A weapon roll at max weapon level drops nothing rather than rerolling.
                 if (DataPlayer.i.Data.WeaponLevelBase < EntityData.MaxWeaponLevel)
