@@ -590,11 +590,11 @@ public class EnemyManager : HelperHitEntity
 
 		if (this.AiIsBoss())
 		{
-			this.Trail = (PanelData<DataCache>.i.Effects.ActivateItem(16) as EffectLoop);
+			this.Trail = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.TrailBoss) as EffectLoop);
 		}
 		else if (this.AiIsElite())
 		{
-			this.Trail = (PanelData<DataCache>.i.Effects.ActivateItem(15) as EffectLoop);
+			this.Trail = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.TrailElite) as EffectLoop);
 		}
 
 		if (this.Trail != null)
@@ -842,19 +842,19 @@ public class EnemyManager : HelperHitEntity
         if (AiIsBoss())
         {
             EffectOneShoot eoExplosion;
-            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem(2) as EffectOneShoot;
+            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Enemy_Boss) as EffectOneShoot;
             eoExplosion.Reset(transform.position);
         }
         else if (AiIsElite())
         {
             EffectSprite eoExplosion;
-            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem(1) as EffectSprite;
+            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Enemy_Elite) as EffectSprite;
             eoExplosion.Reset(transform.position);
         }
         else
         {
             EffectSprite eoExplosion;
-            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem(0) as EffectSprite;
+            eoExplosion = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Enemy) as EffectSprite;
             eoExplosion.Reset(transform.position);
         }
 
@@ -876,15 +876,15 @@ public class EnemyManager : HelperHitEntity
         {
             if (!AiIsElite() && !AiIsBoss())
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(0);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.Coin);
             }
             else if (AiIsBoss())
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(2);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.BossCoin);
             }
             else
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(1);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.EliteCoin);
             }
 
             sItem.transform.position = transform.position;
@@ -900,26 +900,26 @@ public class EnemyManager : HelperHitEntity
             float roll = UnityEngine.Random.Range(0f, 1f);
             if (roll < BASE_BONUS_AMMO)
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(3);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.AmmoBoost);
             }
             else if (roll < BASE_BONUS_ENGINE)
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(4);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.EngineBoost);
             }
             else if (roll < BASE_BONUS_OL)
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(5);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.OLBoost);
             }
             else if (roll < BASE_BONUS_SHOOTING)
             {
-                sItem = PanelData<DataCache>.i.Bonus.ActivateItem(6);
+                sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.ShootingBoost);
             }
             else if (roll < BASE_BONUS_WEAPON)
             {
                 // A weapon roll at max weapon level drops nothing rather than rerolling.
                 if (DataPlayer.i.Data.WeaponLevelBase < EntityData.MaxWeaponLevel)
                 {
-                    sItem = PanelData<DataCache>.i.Bonus.ActivateItem(7);
+                    sItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.WeaponBoost);
                 }
                 else
                 {
@@ -1200,7 +1200,7 @@ public class EnemyManagerBoss2 : EnemyManager
 
     public void ChangeStatus(StatusType newStatus)
     {
-        EffectOneShoot eoBlowUp = PanelData<DataCache>.i.Effects.ActivateItem(31) as EffectOneShoot;
+        EffectOneShoot eoBlowUp = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.StatusChangeBoss) as EffectOneShoot;
         eoBlowUp.Reset(myT);
 
         this.Status = newStatus;
@@ -1290,7 +1290,7 @@ public class EnemyManagerBoss3 : EnemyManager
     public void DetachAis()
     {
         Detached = true;
-        EffectOneShoot eoBlowUp = PanelData<DataCache>.i.Effects.ActivateItem(31) as EffectOneShoot;
+        EffectOneShoot eoBlowUp = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.StatusChangeBoss) as EffectOneShoot;
         eoBlowUp.Reset(myT);
 
         AIs[1].IsIndependent = true;

@@ -112,7 +112,7 @@ public class EnemyManagerBoss5 : EnemyManager
 		// from 0.2 to 0.05.
 		BossCooldownScale -= 0.05f;
 
-		EffectOneShoot so = PanelData<DataCache>.i.Effects.ActivateItem(31) as EffectOneShoot;
+		EffectOneShoot so = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.StatusChangeBoss) as EffectOneShoot;
 		so.Reset(myT);
 
 		// Effects are cleared before this tier's effects are added, so shields never stack across
