@@ -359,7 +359,7 @@ public class EnemyManager : HelperHitEntity
     {
         if (myMesh != null)
         {
-            float step = ((AiIsChasing() || (Laser != null && Laser.IsFiring)) ? 20f : 90f) * PanelData<DataStage>.i.ElapsedTime;
+            float step = ((AiIsChasing() || (Laser != null && Laser.IsFiring)) ? 20f : BASE_MAX_ANGLE_ROTATION) * PanelData<DataStage>.i.ElapsedTime;
             float angle = Vector3.Angle(-myMesh.up, lookDirection);
             if (step > angle)
             {
