@@ -92,10 +92,10 @@ public class EnemyManagerBoss5 : EnemyManager
 
 	private void Atraction()
 	{
-		Vector3 sp = DataPlayer.i.transform.position;
-		Vector3 tp = myT.position;
+		Vector3 playerPosition = DataPlayer.i.transform.position;
+		Vector3 bossPosition = myT.position;
 
-		Vector3 direction = (tp - sp).normalized;
+		Vector3 direction = (bossPosition - playerPosition).normalized;
 		// Scaled by ElapsedTime, so at 10 per second a 0.02 s frame moves the player 0.2 units
 		// toward the boss.
 		DataPlayer.i.transform.position += (direction * atractionSpeedPerSecondOnHit * PanelData<DataStage>.i.ElapsedTime);
@@ -112,8 +112,8 @@ public class EnemyManagerBoss5 : EnemyManager
 		// from 0.2 to 0.05.
 		BossCooldownScale -= 0.05f;
 
-		EffectOneShoot so = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.StatusChangeBoss) as EffectOneShoot;
-		so.Reset(myT);
+		EffectOneShoot statusEffect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.StatusChangeBoss) as EffectOneShoot;
+		statusEffect.Reset(myT);
 
 		// Effects are cleared before this tier's effects are added, so shields never stack across
 		// tiers.
