@@ -881,7 +881,7 @@ public class HelperLaser : MonoBehaviour
 		}
 		else
 		{
-			(DataPlayer.i as DataPlayer).AutoShootTimeLeft = 0;
+			DataPlayer.i.AutoShootTimeLeft = 0;
 		}
 		
 		
