@@ -836,9 +836,9 @@ public class HelperLaser : MonoBehaviour
 	public IEnumerator MakeDeferedCounter()
     {
 		
-		EnemyManager nearestEnemy =  PanelData<DataStage>.i.GetRandomEnemy();
+		EnemyManager targetEnemy =  PanelData<DataStage>.i.GetRandomEnemy();
 		
-		if(nearestEnemy == null)
+		if(targetEnemy == null)
 		{
 			yield break;
 		}
@@ -848,7 +848,7 @@ public class HelperLaser : MonoBehaviour
 		laserDirection = - laserDirection;
 		middlePosition = startPosition  + (Owner.myT.right * (CounterStepDistance + Random.Range(0, CounterStepRandomDistance)) * laserDirection);
 		
-		float proportionalCounterTime = CounterTime * ((nearestEnemy.myT.position - Owner.myT.position).magnitude/CounterDistanceForTime);
+		float proportionalCounterTime = CounterTime * ((targetEnemy.myT.position - Owner.myT.position).magnitude/CounterDistanceForTime);
 
 		float lifeLeft = proportionalCounterTime;
 		PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.PlayerFireAuto);
@@ -863,21 +863,21 @@ public class HelperLaser : MonoBehaviour
 
 		// Stops early if the target dies in flight; then no damage is dealt and auto-shoot time is
 		// cleared.
-		while(lifeLeft >0 && nearestEnemy.Data.Hull > 0)
+		while(lifeLeft >0 && targetEnemy.Data.Hull > 0)
 		{
 			lifeLeft -= PanelData<DataStage>.i.ElapsedTime;
-			newPosition = iTween.PointOnPath(new Vector3[]{startPosition, middlePosition, nearestEnemy.myT.position}, 1- (lifeLeft/proportionalCounterTime));
+			newPosition = iTween.PointOnPath(new Vector3[]{startPosition, middlePosition, targetEnemy.myT.position}, 1- (lifeLeft/proportionalCounterTime));
 			bullet.myTransform.position = newPosition;
 			yield return new WaitForEndOfFrame();
 		}
 		
-		if(nearestEnemy.Data.Hull > 0)
+		if(targetEnemy.Data.Hull > 0)
 		{
-			nearestEnemy.BeenHit(Owner.Data.Damage, bullet.myTransform.position, false);
+			targetEnemy.BeenHit(Owner.Data.Damage, bullet.myTransform.position, false);
 			
 			EffectSprite effect = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.BulletImpact)) as EffectSprite;
 			
-			effect.Reset(nearestEnemy.myT.position);
+			effect.Reset(targetEnemy.myT.position);
 		}
 		else
 		{
