@@ -782,7 +782,7 @@ public static class HelperSkillAttack {
     // Integer division of the level by 50 gives one extra step per 50 levels, so level 120 adds 2
     // on Normal, 4 on Hard and 6 on Insane, on top of the flat Hard and Insane bonus. Worked
     // example for a base of 4 at level 120: Easy 2, Normal 6, Hard 9, Insane 13.
-    int aux = Mathf.FloorToInt(PanelData<DataStage>.i.CurrentLevel / 50);
+    int levelSteps = Mathf.FloorToInt(PanelData<DataStage>.i.CurrentLevel / 50);
     switch(PanelData<DataStage>.i.Difficulty) {
       case DataStage.DifficultyMode.Easy:
         // Easy ignores the level and only subtracts 2, so a base of 2 or less yields zero or a
@@ -791,15 +791,15 @@ public static class HelperSkillAttack {
         baseBulletCount -= 2;
         break;
       case DataStage.DifficultyMode.Normal:
-        baseBulletCount += aux;
+        baseBulletCount += levelSteps;
         break;
       case DataStage.DifficultyMode.Hard:
         baseBulletCount += 1;
-        baseBulletCount += aux * 2;
+        baseBulletCount += levelSteps * 2;
         break;
       case DataStage.DifficultyMode.Insane:
         baseBulletCount += 3;
-        baseBulletCount += aux * 3;
+        baseBulletCount += levelSteps * 3;
         break;
     }
     return baseBulletCount;
