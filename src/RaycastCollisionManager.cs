@@ -24,8 +24,8 @@ public class RaycastCollisionManager : MonoBehaviour {
 	private float LoopRestRemainingTime = -1f;
 	private Dictionary<string, List<int>> HitObjectIdList = new Dictionary<string, List<int>>();
 	private Dictionary<int, float> HitObjectRestList = new Dictionary<int, float>();
-	private Dictionary<int, float> newHORL = new Dictionary<int, float>();
-	private Dictionary<int, float> tempHORL;
+	private Dictionary<int, float> newHitObjectRestList = new Dictionary<int, float>();
+	private Dictionary<int, float> tempHitObjectRestList;
 		
 public void ResetGrid(){
 	Data.HasToResetGrids=true;
@@ -240,14 +240,14 @@ private void UpdatePositionGrids(){
 	/// instead of reallocated each pass.
 	/// </summary>
 	private void UpdateRestingTimes(){
-		newHORL.Clear();
+		newHitObjectRestList.Clear();
 		foreach(KeyValuePair<int, float> ObjectId_RestTime in HitObjectRestList){
-			newHORL[ObjectId_RestTime.Key] = ObjectId_RestTime.Value - PanelData<DataStage>.i.ElapsedTime;
+			newHitObjectRestList[ObjectId_RestTime.Key] = ObjectId_RestTime.Value - PanelData<DataStage>.i.ElapsedTime;
 		}
 		
-		tempHORL = HitObjectRestList;
-		HitObjectRestList = newHORL;
-		newHORL = tempHORL;
+		tempHitObjectRestList = HitObjectRestList;
+		HitObjectRestList = newHitObjectRestList;
+		newHitObjectRestList = tempHitObjectRestList;
 		
 		if(LoopRestRemainingTime > 0){LoopRestRemainingTime -= PanelData<DataStage>.i.ElapsedTime;}
 	}
