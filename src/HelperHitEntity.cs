@@ -350,7 +350,7 @@ public struct EntityData
                         // At weapon level 7 the pickup turns into a cooldown bonus instead; this
                         // recursive call re-enters the same lock on the same thread, which Monitor
                         // allows.
-                        if (WeaponLevel == 7)
+                        if (WeaponLevel == MaxWeaponLevel)
                             AddBonus(EnemyProyectileType.CooldownBonus);
                         else
                         {
