@@ -806,8 +806,7 @@ public class CinematicManager : PanelData<CinematicManager>
 			yield return new WaitForEndOfFrame();
 		}
 		
-		// Result value 0 is treated here as the failed case. Both branches wait the same hit time
-		// before going on.
+		// Both branches wait the same hit time before going on.
 		if(playerResponse == ChallengeManager.ChallengeResult.Failed) {
 			
 			yield return new WaitForSeconds(boss3_HitDuration);
